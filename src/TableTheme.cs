@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class TableTheme
+{
+    public int index;
+    /// <summary>
+    /// Stages that belong to this theme.
+    /// </summary>
+    public TableStage[] stages;
+}
