@@ -48,7 +48,7 @@ public class BlockManager
 
         // Clear placements are restored only in stage mode and only when loading of clear data is
         // asked for; otherwise every block starts in the wait area.
-        if (saved_data.isClear && Singleton<DataManager>.Instance.m_game_type == GAME_TYPE.STAGE && Singleton<DataManager>.Instance.isLoadClearData)
+        if (saved_data.isClear && Singleton<DataManager>.Instance.m_game_type == GAME_TYPE.NORMAL && Singleton<DataManager>.Instance.isLoadClearData)
         {
             for (int i = 0, iMax = saved_data.list_clear_blocks.Count; i < iMax; ++i)
             {

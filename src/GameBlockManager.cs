@@ -168,7 +168,7 @@ public class GameBlockManager : MonoBehaviour
     /// </summary>
     public void SetStageData(TableStage stage_data, StageSaveData saved_data)
     {
-        if (Singleton<DataManager>.Instance.m_game_type == GAME_TYPE.STORY && Singleton<DataManager>.Instance.isLoadClearData)
+        if (Singleton<DataManager>.Instance.m_game_type == GAME_TYPE.NORMAL && Singleton<DataManager>.Instance.isLoadClearData)
         {
             SetEnableMoveBlock(!saved_data.isClear);
         }
@@ -196,7 +196,7 @@ public class GameBlockManager : MonoBehaviour
             game_block.SetPointerActions(CallBackSelectBlock, CallBackDragBlock, CallBackEndDragBlock);
             game_block.SetActiveShadow(false);
 
-            if (saved_data.isClear && Singleton<DataManager>.Instance.m_game_type == GAME_TYPE.STORY && Singleton<DataManager>.Instance.isLoadClearData)
+            if (saved_data.isClear && Singleton<DataManager>.Instance.m_game_type == GAME_TYPE.NORMAL && Singleton<DataManager>.Instance.isLoadClearData)
             {
                 float posi_x = 0f;
                 float posi_y = 0f;

@@ -318,7 +318,7 @@ public class GameManager : MonoSingleTon<GameManager>
 
 		// Stage mode saves the clear and the theme before opening a result popup. Daily mode opens
 		// its popup only when CheckClearDaily passes, and any other case shows no popup.
-		if (Singleton<DataManager>.Instance.m_game_type == GAME_TYPE.STAGE)
+		if (Singleton<DataManager>.Instance.m_game_type == GAME_TYPE.NORMAL)
 		{
 			Singleton<DataManager>.Instance.stage.ClearStage(hexamanager.GetClearBlocksInfo());
 			Singleton<DataManager>.Instance.stage.SaveThemeData(

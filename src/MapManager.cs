@@ -49,7 +49,7 @@ public class MapManager
 				{
 					// A cleared stage that is reloaded with isLoadClearData starts fully filled.
 					if(	saved_data.isClear && 
-						Singleton<DataManager>.Instance.m_game_type == GAME_TYPE.STAGE && 
+						Singleton<DataManager>.Instance.m_game_type == GAME_TYPE.NORMAL && 
 						Singleton<DataManager>.Instance.isLoadClearData)
 					{
 						// The cell is still added to the list below, so IsEndGame treats it as

@@ -104,7 +104,7 @@ public class PopupClearDaily : PopupBase {
 
 	void SetUI()
 	{
-		DailyData dailyData = Singleton<DataManager>.Instance.daily.m_selected_daily;
+		DailyMissionData dailyData = Singleton<DataManager>.Instance.daily.m_selected_daily;
 
 		// hint_count is used as an index into m_array_num, so m_array_num must have a sprite for
 		// each hint count.

@@ -107,7 +107,11 @@ public class PopupResultClearStage : PopupBase {
 	}
 
 	private bool CheckShowRatingPopup() {
-		return false;
+		if(!Singleton<DataManager>.Instance.stage.m_is_show_rating_popup)
+			return false;
+		Singleton<DataManager>.Instance.stage.m_is_show_rating_popup = false;
+		MonoSingleTon<UIManager>.Instance.OpenPopup(UIManager.POPUP_TYPE.POPUP_SUGGEST_RATING);
+		return true;
 	}
 
 	private void OnClickOK() {

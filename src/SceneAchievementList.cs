@@ -4,9 +4,9 @@ using UnityEngine.UI;
 /// <summary>
 /// Scrolling list of achievements; tapping a cleared one claims its reward.
 /// </summary>
-public class SceneAchievementList : SceneBase, NaBase.ICustom_Scrollrect
+public class SceneAchievementList : SceneBase, GalvaTor.ICustom_Scrollrect
 {
-    public NaBase.Custom_Scrollrect m_scroll_rect;
+    public GalvaTor.Custom_Scrollrect m_scroll_rect;
     public ScrollAchievementItem m_scroll_item;
     public AchievementData[] m_achieve_data;
 
@@ -97,7 +97,7 @@ public class SceneAchievementList : SceneBase, NaBase.ICustom_Scrollrect
         int enable_reward_index = Singleton<DataManager>.Instance.achievement.getEnableRewardIndex();
         
         // Jumps straight to the first achievement with a claimable reward, with no tween.
-        m_scroll_rect.JumpToDataIndex(enable_reward_index, false, NaBase.Define.TweenType.immediate, 0, null);
+        m_scroll_rect.JumpToDataIndex(enable_reward_index, false, GalvaTor.Define.TweenType.immediate, 0, null);
     }
 
     void ChangeAchievementData ()
@@ -134,18 +134,18 @@ public class SceneAchievementList : SceneBase, NaBase.ICustom_Scrollrect
     }
 
     #region Scroll
-    int NaBase.ICustom_Scrollrect.Custom_Scrollrect_GetItemCount (NaBase.Custom_Scrollrect scroller)
+    int GalvaTor.ICustom_Scrollrect.Custom_Scrollrect_GetItemCount (GalvaTor.Custom_Scrollrect scroller)
     {
         return m_achieve_data.Length;
     }
 
-    float NaBase.ICustom_Scrollrect.Custom_Scrollrect_GetItemSize (NaBase.Custom_Scrollrect scroller, int dataIndex)
+    float GalvaTor.ICustom_Scrollrect.Custom_Scrollrect_GetItemSize (GalvaTor.Custom_Scrollrect scroller, int dataIndex)
     {
         // Every row has the same fixed height of 180.
         return 180.0f;
     }
 
-    NaBase.Custom_Scrollrect_Item NaBase.ICustom_Scrollrect.GetItem (NaBase.Custom_Scrollrect scroller, int dataIndex, int cellIndex)
+    GalvaTor.Custom_Scrollrect_Item GalvaTor.ICustom_Scrollrect.GetItem (GalvaTor.Custom_Scrollrect scroller, int dataIndex, int cellIndex)
     {
         ScrollAchievementItem item = scroller.Add_Item (m_scroll_item) as ScrollAchievementItem;
 

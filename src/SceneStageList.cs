@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using NaBase;
+using GalvaTor;
 
 /// <summary>
 /// Stage list for the selected mode and theme, driven by Custom_Scrollrect through the
