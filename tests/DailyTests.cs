@@ -110,6 +110,11 @@ public class DailyTests
         Assert.DoesNotContain("PopupClearDaily(Clone)", shows[2]);
         Assert.Contains("m_num_current_count (0,0)\n            show (0,0)\n              Number (0,0) sprite=m_sprite_numbers[1]", shows[2].Replace("\r", ""));
         Assert.Contains("You have already completed this daily mission.", shows[3]);
+
+        // Another restart the same day keeps the day and the cleared mission (no new roll).
+        Play.Run(dir, null, "wait 4");
+        Assert.Equal(DateTime.Today, Daily.m_daily_time);
+        Assert.True(Mission(DAILY_MISSION_TYPE.EASY).isClear);
     }
 
     [Fact]
