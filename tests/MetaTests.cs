@@ -117,10 +117,15 @@ public class MetaTests
         Assert.Contains("social achievements UI: 26 reported, in progress: YOUR_ACHIEVEMENT_ID_A7=50", after);
         Assert.True(after.IndexOf("signed in") < after.IndexOf("achievements UI"));
 
-        // The next start signs in by itself (the saved flag) and reports again; the button then opens the UI at once.
-        string next = Play.Run(dir, null, "wait 2", "tap btn_achievement", "wait 1");
+        // The next start signs in by itself (the saved flag) and reports again; the button then opens the UI at once;
+        // a clear while signed in reports at once (stage 2 of 2: 100%).
+        string next = Play.Run(dir, null, "wait 2", "tap btn_achievement", "wait 1", "tap btn_classic", "wait 2",
+            "tap ScrollThemeItem(Clone)#1/m_btn_theme", "wait 2", "tap m_array_stage_item[1]/m_btn_stage", "wait 3",
+            "drag m_trans_root_wait/GameBlock(Clone)#1 -139.5 -69", "wait 1", "drag m_trans_root_wait/GameBlock(Clone) -36 -28.5", "wait 5");
         Assert.Contains("social achievement YOUR_ACHIEVEMENT_ID_A7 50%", next.Substring(0, next.IndexOf("> tap", StringComparison.Ordinal)));
         Assert.Equal(1, Play.Count(next, "social signed in"));
+        Assert.Contains("social achievements UI: 26 reported, in progress: YOUR_ACHIEVEMENT_ID_A7=50", next);
+        Assert.Contains("social achievement YOUR_ACHIEVEMENT_ID_A7 100%", next.Substring(next.IndexOf("End Game", StringComparison.Ordinal)));
     }
 
     [Fact]
