@@ -71,11 +71,15 @@ public class ComponentTests
         Assert.Equal(1f, Time.timeScale);
     }
 
+    static string Stages() => Newtonsoft.Json.JsonConvert.SerializeObject(
+        Singleton<TableManager>.Instance.stage.dic_stage.OrderBy(kv => kv.Key, StringComparer.Ordinal));
+
     [Fact]
     public void TestLoadFile_loads_every_stage_table_from_json_and_from_binary()
     {
         string json = Run("TestLoadFile");
         Assert.Contains("Time = ", json);
+        string stages = Stages();
         Assert.Equal(70, Singleton<TableManager>.Instance.stage.dic_stage.Count);
 
         // load_binary is an inspector value read in Start: set before the first frame, as a scene holds it.
@@ -90,7 +94,7 @@ public class ComponentTests
         });
         Assert.Contains("Time = ", binary);
         Assert.DoesNotContain("Exception", binary);
-        Assert.Equal(70, Singleton<TableManager>.Instance.stage.dic_stage.Count);
+        Assert.Equal(stages, Stages());     // the shipped binary tables match the JSON ones
         Assert.Equal(20, Data.stage.m_mode_data[0].themes[0].save_data.stages.Length);
     }
 
