@@ -1,73 +1,12 @@
 using UnityEngine;
-using UnityEngine.Events;
 
 /// <summary>
-/// 자기 transform 의 localPosition 을 m_from 에서 m_to 로 m_duration 초 동안 옮긴다 (게임 시간).
-/// Play 로 시작, ResetStart 로 처음 자리에 세워두기, 끝나면 m_action_complete 호출.
+/// 자기 transform 의 localPosition 을 m_from 에서 m_to 로 옮긴다 (TweenBase)
 /// </summary>
-public class TweenPosition : MonoBehaviour
+public class TweenPosition : TweenBase
 {
-    public Vector3 m_from;
-    public Vector3 m_to;
-    public float m_duration = 0.5f;
-    public bool m_is_loop = false;     // 끝나면 m_from 에서 다시 (매 바퀴 끝마다 m_action_complete)
-
-    public UnityAction m_action_complete;
-
-    private float m_time;
-    private bool m_is_playing;
-
-    /// <summary>
-    /// 멈추고 시작 위치(m_from)에 둔다
-    /// </summary>
-    public void ResetStart()
+    protected override void SetValue(Vector3 value)
     {
-        m_is_playing = false;
-        m_time = 0f;
-        transform.localPosition = m_from;
-    }
-
-    /// <summary>
-    /// m_from 부터 다시 재생. 완료는 다음 Update 이후에 온다
-    /// </summary>
-    public void Play()
-    {
-        m_time = 0f;
-        m_is_playing = true;
-        transform.localPosition = m_from;
-    }
-
-    void Update()
-    {
-        if (m_is_playing == false)
-        {
-            return;
-        }
-
-        m_time += Time.deltaTime;
-        float rate = m_duration > 0f ? m_time / m_duration : 1f;
-        if (rate > 1f)
-        {
-            rate = 1f;
-        }
-
-        transform.localPosition = Vector3.Lerp(m_from, m_to, rate);
-
-        if (rate >= 1f)
-        {
-            if (m_is_loop)
-            {
-                m_time = 0f;
-            }
-            else
-            {
-                m_is_playing = false;
-            }
-
-            if (m_action_complete != null)
-            {
-                m_action_complete();
-            }
-        }
+        transform.localPosition = value;
     }
 }
