@@ -82,10 +82,12 @@ public class StageTests
             "tap m_scroll_item(Clone)#1/m_btn_ad", "wait 1", "tap SceneStageList(Clone)/m_btn_back", "wait 121",
             "tap ScrollThemeItem(Clone)#2/m_btn_theme", "wait 2", "tap SceneStageList(Clone)/m_btn_back", "wait 121",
             "tap ScrollThemeItem(Clone)#2/m_btn_theme", "wait 2", "tap m_scroll_item(Clone)#1/m_btn_ad", "wait 2", "show",
+            "tap PopupShop(Clone)/m_btn_back", "wait 2", "tap SceneStageList(Clone)/m_btn_shop", "wait 2", "show",
             "tap PopupShop(Clone)/m_btn_back", "wait 2", "tap m_scroll_item(Clone)#2/m_array_stage_item[0]/m_btn_stage", "wait 3" });
         Assert.Contains("(nothing to tap: m_scroll_item(Clone)#2/m_array_stage_item[1]/m_btn_stage)", output);
         Assert.Contains("OpenURL market://details?id=com.fenrodex.WoodBlockPuzzle88", output);
-        Assert.Contains("PopupShop(Clone)", Shows(output)[0]);
+        Assert.Contains("PopupShop(Clone)", Shows(output)[0]);                  // the ad row's HINT ad, then the shop button
+        Assert.Equal(2, Play.Count(output, "View action=SHOP"));
         Assert.Equal(1, Play.Count(output, "unity Start_Stage A01001"));
         Assert.Equal(SCENE_TYPE.INGAME, Data.m_scene_type);
         Assert.Equal(GAME_STATE.PLAY, Data.m_game_state);
@@ -196,14 +198,16 @@ public class StageTests
     [Fact]
     public void Tutorial_guides_theme_7_stages_1_and_2_then_ok_on_the_last_stage()
     {
-        string output = Run(Ready(), Open(1), new[] { "key Escape", "wait 3", "show",
+        string output = Run(Ready(), Open(1), new[] { "show", "key Escape", "wait 1",
             "drag m_trans_root_wait/GameBlock(Clone)#2 136.5 52.5", "wait 1", "drag m_trans_root_wait/GameBlock(Clone)#1 136.5 52.5", "wait 1",
             // block 0 went back behind block 1 in the wait area
             "drag m_trans_root_wait/GameBlock(Clone)#2 -174 133.5", "drag m_trans_root_wait/GameBlock(Clone) 136.5 52.5", "wait 3",
             "tap m_btn_next", "wait 3" }, Solve(7, 2), new[] { "show", "tap m_btn_ok", "wait 2", "show" });
         string[] shows = Shows(output);
-        Assert.DoesNotContain("PopupPause", shows[0]);      // no pause during the tutorial
-        Assert.Contains("Canvas (0,0)\n  Tutorial (0,0)\n    TutorialClassic(Clone)", shows[0]);
+        Assert.DoesNotContain("PopupPause", output);        // no pause during the tutorial
+        // The hand and the outline point at block 0's cell (1,3).
+        Assert.Contains("Canvas (0,0)\n  Tutorial (0,0)\n    TutorialClassic(Clone) (0,0)\n      m_img_howtoplay (0,0)\n      m_trans_root_block (-277.5,0)\n      obj_hands[0]", shows[0]);
+        Assert.Contains("m_trans_root_hint (-277.5,0)\n      GameBlock(Clone) (-208.5,283.5)", shows[0]);
         // Block 1 before block 0 is ignored; block 0 on block 1's cell goes back.
         Assert.Equal(1, Play.Count(output, "sound m_source_block_put_failed"));
         Assert.Equal(2, Play.Count(output, "unity Clear_Stage A07"));
