@@ -18,7 +18,6 @@ namespace UnityEngine
         internal virtual string GetName() => m_name;
         internal virtual void SetName(string value) => m_name = value;
         public string name { get => GetName(); set => SetName(value); }
-        public int GetInstanceID() => m_instance_id;
         public override string ToString() => $"{name} ({GetType().FullName})";
 
         static bool IsNull(Object o) => o is null || o.m_destroyed;

@@ -23,7 +23,6 @@ namespace UnityEngine
         }
         public static float timeScale = 1f;
         public static float deltaTime => s_delta;
-        public static float unscaledDeltaTime => s_unscaled_delta;
         public static float time => s_time;
         public static float unscaledTime => s_unscaled_time;
         public static float realtimeSinceStartup => s_unscaled_time;
@@ -44,7 +43,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine(Str(message));
-        public static void LogWarning(object message) => Console.Out.WriteLine(Str(message));
         public static void LogError(object message) => Console.Error.WriteLine(Str(message));
         public static void LogException(Exception e) => Console.Error.WriteLine(e.ToString());
         static string Str(object m) => m == null ? "Null" : m.ToString();
@@ -138,14 +136,7 @@ namespace UnityEngine
         static string Get(string key, char kind) => Values().TryGetValue(key, out string v) && v.Length > 1 && v[0] == kind ? v.Substring(2) : null;
 
         public static void SetInt(string key, int value) => Put(key, "i:" + value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Put(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
-        public static void SetString(string key, string value) => Put(key, "s:" + value);
         public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
-        public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
-        public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
-        public static bool HasKey(string key) => Values().ContainsKey(key);
-        public static void DeleteKey(string key) { if (Values().Remove(key)) Save(); }
-        public static void DeleteAll() { Values().Clear(); Save(); }
         public static void Save()
         {
             Values();

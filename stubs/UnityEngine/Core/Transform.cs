@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => m_local_position; set => m_local_position = value; }
         public Vector3 localScale { get => m_local_scale; set => m_local_scale = value; }
-        public Quaternion localRotation { get => m_local_rotation; set => m_local_rotation = value; }
         public Vector3 localEulerAngles { get => m_local_rotation.eulerAngles; set => m_local_rotation = Quaternion.Euler(value); }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_parent == null ? m_local_scale : Vector3.Scale(m_parent.lossyScale, m_local_scale);
@@ -77,7 +76,6 @@ namespace UnityEngine
             return gameObject.m_asset ? new List<Transform>() : Engine.s_roots;
         }
 
-        public int GetSiblingIndex() => Siblings().IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             List<Transform> l = Siblings();
