@@ -10,7 +10,7 @@ using Xunit;
 
 public class ComponentTests
 {
-    static readonly string[] TITLE = { "wait 4", "tap m_btn_ok", "wait 3", "tap m_btn_ok", "wait 2" };
+    static readonly string[] TITLE = Play.Title;
     static readonly string[] STAGE_7_1 = TITLE.Concat(new[] { "tap btn_classic", "wait 2", "tap ScrollThemeItem(Clone)#1/m_btn_theme", "wait 2",
         "tap m_array_stage_item[0]/m_btn_stage", "wait 3", "add TestCode" }).ToArray();
     static DataManager Data => Singleton<DataManager>.Instance;

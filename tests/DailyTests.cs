@@ -2,10 +2,8 @@
 // and the rules of DataManager.DailyData.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -15,48 +13,16 @@ public class DailyTests
     static DailyMissionData Mission(DAILY_MISSION_TYPE type) => Daily.GetDailyDataByType(type);
 
     // Boot, close the dice bonus, open the daily list from the title.
-    static readonly string[] ToList = { "wait 4", "tap m_btn_ok", "wait 3", "tap m_btn_ok", "wait 2", "tap btn_daily", "wait 2" };
+    static readonly string[] ToList = Play.Title.Concat(new[] { "tap btn_daily", "wait 2" }).ToArray();
     static string[] Then(params string[] more) => ToList.Concat(more).ToArray();
 
     static DailySaveData Saved(string dir) =>
         JsonConvert.DeserializeObject<DailySaveData>(TextCrypt.AESDecrypt256(File.ReadAllText(Path.Combine(dir, "Data", "daily.json"))));
 
-    /// <summary>The drags that put every block of STAGE on its hint position, lowest index first (the brief's rule:
-    /// pointer = board cell - the block's centre offset (GameBlock.CalculateCenter) - (0, 150)).</summary>
-    static IEnumerable<string> DragsToHints(TableStage stage)
-    {
-        TableBlock[] blocks = stage.blocks.OrderBy(b => b.index).ToArray();
-        for (int i = 0; i < blocks.Length; i++)
-        {
-            TableBlock b = blocks[i];
-            int minY = b.tiles.Min(t => t.y);
-            float cx = -(b.tiles.Min(t => t.x) + b.tiles.Max(t => t.x)) / 2f * 69;
-            float cy = -minY * 81 + (b.tiles.First(t => t.y == minY).x % 2 != 0 ? 40.5f : 0f);
-            float x = -277.5f + 69 * b.hint_posi_x - cx;
-            float y = 81 * b.hint_posi_y + (b.hint_posi_x % 2 != 0 ? 40.5f : 0f) - cy - 150;
-            string name = "m_trans_root_wait/GameBlock(Clone)" + (i < blocks.Length - 1 ? "#1" : "");
-            yield return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2}", name, x, y);
-            yield return "wait 1";
-        }
-    }
-
     /// <summary>Play.Run, but when the example reads a "# ..." line (which it skips), HOOK runs first: what a
     /// person cannot type, such as the clock passing midnight while the game is open.</summary>
-    static string RunWithHook(string dir, Action hook, params string[] commands)
-    {
-        Environment.SetEnvironmentVariable("HEXA_DATA_DIR", dir);
-        Play.ResetGame();
-        TextWriter out0 = Console.Out; TextReader in0 = Console.In;
-        var output = new StringWriter();
-        try
-        {
-            Console.SetOut(output);
-            Console.SetIn(new HookReader(commands, hook));
-            Assembly.Load("Example").EntryPoint.Invoke(null, new object[] { new string[0] });
-        }
-        finally { Console.SetOut(out0); Console.SetIn(in0); }
-        return output.ToString();
-    }
+    static string RunWithHook(string dir, Action hook, params string[] commands) =>
+        Play.Run(dir, null, new HookReader(commands, hook));
 
     class HookReader : TextReader
     {
@@ -89,7 +55,7 @@ public class DailyTests
 
         // A restart reads the opened mission and its stage back from daily.json, then it is played.
         var play = new List<string> { "wait 4", "tap btn_daily", "wait 2", "tap ScrollDailyItem(Clone)#1/m_btn_daily", "wait 4" };
-        play.AddRange(DragsToHints(table));
+        play.AddRange(Play.Solve(table));
         play.AddRange(new[] { "wait 5", "show", "tap m_btm_ok", "wait 3", "show", "tap ScrollDailyItem(Clone)#1/m_btn_daily", "wait 2", "show" });
         string output = Play.Run(dir, null, play.ToArray());
         string[] shows = output.Split("> show");

@@ -1,7 +1,6 @@
 // Jobs 17-20 and 22: quest list, options, Play Games, share / more games / quit, analytics; then the rules of
 // DataManager.AchievementNode, the language cycle and AnalyticsManager.SendQuitScene.
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,8 +10,7 @@ public class MetaTests
     static DataManager DM => Singleton<DataManager>.Instance;
     static AchievementData Ach(ACHIEVEMENT_TYPE t) => DM.achievement.getAchievementByType(t);
 
-    // Boot, roll the daily dice and close it: the title is ready.
-    static readonly string[] Title = { "wait 4", "tap m_btn_ok", "wait 3", "tap m_btn_ok", "wait 2" };
+    static readonly string[] Title = Play.Title;
     // From the title: CLASSIC theme 1, stage 1 (A01001).
     static readonly string[] ToStage = { "tap btn_classic", "wait 2", "tap ScrollThemeItem(Clone)#2/m_btn_theme", "wait 2",
         "tap m_array_stage_item[0]/m_btn_stage", "wait 3" };
@@ -24,25 +22,6 @@ public class MetaTests
     static string[] Cmds(params object[] parts) =>
         parts.SelectMany(p => p is string s ? new[] { s } : (string[])p).ToArray();
 
-    /// <summary>The text of the K-th `show` (0-based) up to the next command.</summary>
-    static string Shown(string output, int k)
-    {
-        string[] shows = output.Split("> show");
-        string s = shows[k + 1];
-        int end = s.IndexOf("\n> ", StringComparison.Ordinal);
-        return end < 0 ? s : s.Substring(0, end);
-    }
-
-    /// <summary>What the game prints while ACTION runs (a call made outside the example, on the state it left).</summary>
-    static string Capture(Action action)
-    {
-        TextWriter out0 = Console.Out;
-        var w = new StringWriter();
-        Console.SetOut(w);
-        try { action(); } finally { Console.SetOut(out0); }
-        return w.ToString();
-    }
-
     [Fact]
     public void Quest_list_claims_a_cleared_achievement_and_returns_to_the_scene_before()
     {
@@ -50,7 +29,8 @@ public class MetaTests
             "tap SceneAchievementList(Clone)/m_btn_back", "wait 2", ToStage, "show", "tap inGameUI/m_btn_quest", "wait 2", "show",
             "tap m_scroll_item(Clone)#1/m_btn_itme", "wait 1", "show", "tap PopupAchievementReward(Clone)/m_btn_ok", "wait 1",
             "tap SceneAchievementList(Clone)/m_btn_back", "wait 2", "show"));
-        string title = Shown(output, 0), game = Shown(output, 1), list = Shown(output, 2), reward = Shown(output, 3), back = Shown(output, 4);
+        string[] shows = Play.Shows(output);
+        string title = shows[0], game = shows[1], list = shows[2], reward = shows[3], back = shows[4];
         Assert.Contains("m_obj_achievement_reward_enable", title);       // VISIT cleared by the daily bonus
         Assert.Contains("m_obj_new_quest", game);
         Assert.Equal(DM.achievement.m_achievement_datas.Length, Play.Count(list, "m_btn_itme ("));
@@ -74,7 +54,8 @@ public class MetaTests
         string dir = Play.NewDir();
         string first = Play.Run(dir, null, Cmds(Title, "tap btn_option", "wait 1", "show", "tap m_btn_bgm", "tap m_btn_sfx",
             "tap m_btn_language", "tap m_btn_result", "tap m_btn_login", "wait 1", "show"));
-        string before = Shown(first, 0), after = Shown(first, 1);
+        string[] shows = Play.Shows(first);
+        string before = shows[0], after = shows[1];
         Assert.Contains("text=\"English\"", before);
         Assert.Contains("m_obj_check_save", before);
         Assert.Contains("sound source_bgm muted", first);
@@ -93,7 +74,8 @@ public class MetaTests
             "tap m_btn_login", "wait 1", "show"));
         Assert.Contains("social signed in", second.Substring(0, second.IndexOf("> tap", StringComparison.Ordinal)));
         Assert.Equal((false, false, false, SystemLanguage.Korean), (DM.isBGM_ON, DM.isSFX_ON, DM.isLoadClearData, DM.m_language));
-        string inGame = Shown(second, 0), signedOut = Shown(second, 1);
+        string[] again = Play.Shows(second);
+        string inGame = again[0], signedOut = again[1];
         Assert.Contains("PopupOption(Clone)", inGame);
         Assert.Contains("m_obj_check_login", inGame);
         Assert.Contains("text=\"로그아웃\"", inGame);
@@ -137,8 +119,8 @@ public class MetaTests
         Assert.Contains("share https://play.google.com/store/apps/details?id=com.samplestudio.BlockPuzzleHexa", output);
         Assert.Contains("OpenURL http://play.google.com/store/apps/dev?id=DEVELOPER_ID_PLACEHOLDER", output);
         Assert.Contains("OpenURL http://play.google.com/store/apps/dev?id=0000000000000000000", output);
-        Assert.Contains("PopupQuit(Clone)", Shown(output, 0));
-        Assert.Contains("text=\"Do you want to quit the game?\"", Shown(output, 0));
+        Assert.Contains("PopupQuit(Clone)", Play.Shows(output)[0]);
+        Assert.Contains("text=\"Do you want to quit the game?\"", Play.Shows(output)[0]);
         // The big banner replaces the banner while the popup is open, and back again on cancel.
         string popup = output.Substring(output.IndexOf("> key Escape", StringComparison.Ordinal));
         Assert.Contains("ad banner 320x215 shown", popup);
@@ -184,22 +166,22 @@ public class MetaTests
         int hints = DM.m_hint_count;
 
         // Quest_Star goes out at each whole multiple of the step: 3 and 6 stars -> 1 and 2 (x50).
-        string stars = Capture(() => { for (int i = 0; i < 7; i++) node.AddGetStar(); });
+        string stars = Play.Capture(() => { for (int i = 0; i < 7; i++) node.AddGetStar(); });
         Assert.Equal(2, Play.Count(stars, "Quest_Star"));
         Assert.Contains("Quest_Star action=0050", stars);
         Assert.Contains("Quest_Star action=0100", stars);
 
         // No reward from a state other than CLEAR.
-        Assert.Equal("", Capture(() => node.GetReward(theme.index)));
+        Assert.Equal("", Play.Capture(() => node.GetReward(theme.index)));
         Assert.Equal((0, hints), (theme.clear_count, DM.m_hint_count));
 
         // A repeating one raises its goal by its step on each claim: 3 -> 6 (still CLEAR at 7) -> 9.
-        string claims = Capture(() => { node.GetReward(star.index); node.GetReward(star.index); node.GetReward(star.index); });
+        string claims = Play.Capture(() => { node.GetReward(star.index); node.GetReward(star.index); node.GetReward(star.index); });
         Assert.Equal((9, 2, ACHIEVEMENT_STATE.ENABLE, hints + 4), (star.max, star.clear_count, star.state, DM.m_hint_count));
         Assert.Equal(2, Play.Count(claims, "analytics firebase Get_Hint MISSION_GET_STAR=2"));
 
         // A theme one counts once, pays once, then is complete for good.
-        string first = Capture(() => { node.ClearTheme(theme.mode, theme.theme); node.ClearTheme(theme.mode, theme.theme); });
+        string first = Play.Capture(() => { node.ClearTheme(theme.mode, theme.theme); node.ClearTheme(theme.mode, theme.theme); });
         Assert.Equal(1, Play.Count(first, "Quest_Theme action=CLASSIC07"));
         Assert.Equal((1, ACHIEVEMENT_STATE.CLEAR), (theme.current, theme.state));
         node.GetReward(theme.index);
@@ -230,14 +212,14 @@ public class MetaTests
     {
         Play.Run(Play.NewDir(), null, Cmds(Title, "tap btn_classic", "wait 2"));
         var analytics = Singleton<AnalyticsManager>.Instance;
-        Assert.Contains("Normal_Termination action=NONE", Capture(() => analytics.SendQuitScene(true)));
-        Assert.Contains("Forced_Termination action=THEME_LIST label=CLASSIC", Capture(() => analytics.SendQuitScene(false)));
+        Assert.Contains("Normal_Termination action=NONE", Play.Capture(() => analytics.SendQuitScene(true)));
+        Assert.Contains("Forced_Termination action=THEME_LIST label=CLASSIC", Play.Capture(() => analytics.SendQuitScene(false)));
         // While fading, the scene before the fade is reported.
         DM.SetSceneType(SCENE_TYPE.FADING);
-        Assert.Contains("Forced_Termination action=THEME_LIST label=CLASSIC", Capture(() => analytics.SendQuitScene(false)));
+        Assert.Contains("Forced_Termination action=THEME_LIST label=CLASSIC", Play.Capture(() => analytics.SendQuitScene(false)));
         // An open shop wins over the scene.
         MonoSingleTon<UIManager>.Instance.OpenPopup(UIManager.POPUP_TYPE.POPUP_SHOP);
-        Assert.Contains("Forced_Termination action=SHOP label=", Capture(() => analytics.SendQuitScene(false)));
-        Assert.Contains("Normal_Termination action=NONE", Capture(() => analytics.SendQuitScene(true)));
+        Assert.Contains("Forced_Termination action=SHOP label=", Play.Capture(() => analytics.SendQuitScene(false)));
+        Assert.Contains("Normal_Termination action=NONE", Play.Capture(() => analytics.SendQuitScene(true)));
     }
 }

@@ -1,7 +1,9 @@
 // Test helper: runs the example host (example/Program.cs) in this process, as a person runs it, on a fresh
 // engine and fresh game singletons, with the commands given as its standard input; returns what it printed.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -22,21 +24,57 @@ public static class Play
         return dir;
     }
 
+    /// <summary>Boot, roll the first day's dice bonus and close it: the title is ready.</summary>
+    public static readonly string[] Title = { "wait 4", "tap m_btn_ok", "wait 3", "tap m_btn_ok", "wait 2" };
+
     /// <summary>Boots SCENE with the save folder DIR, feeds the commands, returns standard output.</summary>
-    public static string Run(string dir, string scene, params string[] commands)
+    public static string Run(string dir, string scene, params string[] commands) =>
+        Run(dir, scene, new StringReader(string.Join("\n", commands) + "\n"));
+
+    /// <summary>The same with the example's standard input read from INPUT.</summary>
+    public static string Run(string dir, string scene, TextReader input)
     {
         Environment.SetEnvironmentVariable("HEXA_DATA_DIR", dir);
         ResetGame();
-        TextWriter out0 = Console.Out; TextReader in0 = Console.In;
-        var output = new StringWriter();
+        TextReader in0 = Console.In;
         try
         {
-            Console.SetOut(output);
-            Console.SetIn(new StringReader(string.Join("\n", commands) + "\n"));
-            s_example.EntryPoint.Invoke(null, new object[] { scene == null ? new string[0] : new[] { scene } });
+            Console.SetIn(input);
+            return Capture(() => s_example.EntryPoint.Invoke(null, new object[] { scene == null ? new string[0] : new[] { scene } }));
         }
-        finally { Console.SetOut(out0); Console.SetIn(in0); }
+        finally { Console.SetIn(in0); }
+    }
+
+    /// <summary>What is printed to standard output while ACTION runs.</summary>
+    public static string Capture(Action action)
+    {
+        TextWriter out0 = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try { action(); } finally { Console.SetOut(out0); }
         return output.ToString();
+    }
+
+    /// <summary>The screens printed by the run's `show` commands, in order.</summary>
+    public static string[] Shows(string output) => output.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
+
+    /// <summary>The drags that put every block of STAGE on its hint cell, lowest index first: pointer = board cell
+    /// - the block's centre - (0, 150), as GameBlockManager lifts a dragged block.</summary>
+    public static IEnumerable<string> Solve(TableStage stage)
+    {
+        TableBlock[] blocks = stage.blocks.OrderBy(b => b.index).ToArray();
+        for (int i = 0; i < blocks.Length; i++)
+        {
+            TableBlock b = blocks[i];
+            int minY = b.tiles.Min(t => t.y);
+            float cx = -(b.tiles.Min(t => t.x) + b.tiles.Max(t => t.x)) / 2f * 69;
+            float cy = -minY * 81 + (b.tiles.First(t => t.y == minY).x % 2 != 0 ? 40.5f : 0f);
+            float x = -277.5f + 69 * b.hint_posi_x - cx;
+            float y = 81 * b.hint_posi_y + (b.hint_posi_x % 2 != 0 ? 40.5f : 0f) - cy - 150;
+            string name = "m_trans_root_wait/GameBlock(Clone)" + (i < blocks.Length - 1 ? "#1" : "");
+            yield return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2}", name, x, y);
+            yield return "wait 1";
+        }
     }
 
     /// <summary>Runs the built example as its own process (for Application.Quit, which ends the process).</summary>

@@ -3,7 +3,6 @@
 // InAppManager and DataManager's OpenMode / OpenTheme behind them.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -11,7 +10,7 @@ using Xunit;
 
 public class ShopTests
 {
-    static readonly string[] Title = { "wait 4", "tap m_btn_ok", "wait 3", "tap m_btn_ok", "wait 2" };
+    static readonly string[] Title = Play.Title;
     static DataManager D => Singleton<DataManager>.Instance;
     static GameModeData Mode(MODE_TYPE m) => D.stage.GetModeByType(m);
 
@@ -28,15 +27,6 @@ public class ShopTests
 
     /// <summary>Output from the last occurrence of TEXT on.</summary>
     static string After(string output, string text) => output.Substring(output.LastIndexOf(text, StringComparison.Ordinal));
-
-    /// <summary>Runs ACTION in the running engine and returns what it printed.</summary>
-    static string Printed(Action action)
-    {
-        TextWriter out0 = Console.Out; var w = new StringWriter();
-        Console.SetOut(w);
-        try { action(); } finally { Console.SetOut(out0); }
-        return w.ToString();
-    }
 
     static int Daily(string output) => int.Parse(Regex.Match(output, @"Get_Hint DAILY_LOGIN=(\d+)").Groups[1].Value);
 
@@ -186,7 +176,7 @@ public class ShopTests
             D.m_interstitial_time = Time.realtimeSinceStartup - ago;
         }
         // One ad at most: the ad covers the game, and its own resume shows no second one.
-        int Shows() => Play.Count(Printed(() => { ads.CheckShowInterstitial(); StandIn.Engine.RunFor(2f); }), "ad interstitial shown");
+        int Shows() => Play.Count(Play.Capture(() => { ads.CheckShowInterstitial(); StandIn.Engine.RunFor(2f); }), "ad interstitial shown");
 
         Set(9, 4, 899f); Assert.Equal(0, Shows());
         Set(10, 0, 0f); Assert.Equal(1, Shows());
@@ -197,7 +187,7 @@ public class ShopTests
 
         var results = new List<bool>();
         ads.SetShowResultAction(results.Add);
-        string Round() => Printed(() => { for (int i = 0; i < 4; i++) ads.ShowRewarded(); StandIn.Engine.RunFor(3f); });
+        string Round() => Play.Capture(() => { for (int i = 0; i < 4; i++) ads.ShowRewarded(); StandIn.Engine.RunFor(3f); });
         Round();   // Unity Ads loads its placement once first asked
         results.Clear();
         string shown = Round();
@@ -218,7 +208,7 @@ public class ShopTests
         void Buy(int index, bool paid)
         {
             StandIn.Store.ApprovePurchases(paid);
-            try { InAppManager.Instance.SetActionComplete(() => completed++); Printed(() => { InAppManager.Instance.Purchase(inapp.getInappDataByIndex(index).id); StandIn.Engine.RunFor(0.2f); }); }
+            try { InAppManager.Instance.SetActionComplete(() => completed++); Play.Capture(() => { InAppManager.Instance.Purchase(inapp.getInappDataByIndex(index).id); StandIn.Engine.RunFor(0.2f); }); }
             finally { StandIn.Store.ApprovePurchases(false); }
         }
 

@@ -13,7 +13,6 @@ public class StageTests
 {
     static DataManager Data => Singleton<DataManager>.Instance;
     static DataManager.StageData Stage => Data.stage;
-    static readonly string[] Bonus = { "wait 4", "tap m_btn_ok", "wait 3", "tap m_btn_ok", "wait 2" };
     // Theme list cells follow sort_classic: #1 is theme 7 (tutorial), #2 theme 1 (20 stages), #3 theme 2 (locked).
     static string[] Open(int cell, string stage = "m_array_stage_item[0]/m_btn_stage") => new[] {
         "tap btn_classic", "wait 2", $"tap ScrollThemeItem(Clone)#{cell}/m_btn_theme", "wait 2", $"tap {stage}", "wait 3" };
@@ -22,7 +21,7 @@ public class StageTests
     static string Ready(int hints = 1, int stars = 0)
     {
         string dir = Play.NewDir();
-        Play.Run(dir, null, Bonus);
+        Play.Run(dir, null, Play.Title);
         Data.SetHintCount(hints);
         Data.SetStarCount(stars);
         return dir;
@@ -31,26 +30,14 @@ public class StageTests
     static string Run(string dir, params IEnumerable<string>[] parts) =>
         Play.Run(dir, null, new[] { "wait 4" }.Concat(parts.SelectMany(p => p)).ToArray());
 
-    /// <summary>Drags every block of the stage (in index order) to its hint cell: pointer = map root + cell
-    /// - block centre - (0, 150), as GameBlockManager computes it.</summary>
+    /// <summary>Drags every block of the stage to its hint cell and lets the clear run.</summary>
     static IEnumerable<string> Solve(int theme, int stage, int mode = 1)
     {
         string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Tables", $"mode_{mode}", $"theme_{theme}.json");
-        TableBlock[] blocks = JsonConvert.DeserializeObject<TableTheme>(File.ReadAllText(path)).stages.First(s => s.index == stage).blocks;
-        for (int i = 0; i < blocks.Length; i++)
-        {
-            TableBlock b = blocks[i];
-            int miny = 100; bool halfUp = false;
-            foreach (var t in b.tiles) if (t.y < miny) { miny = t.y; halfUp = t.x % 2 != 0; }
-            float cx = -(b.tiles.Min(t => t.x) + b.tiles.Max(t => t.x)) / 2f * 69, cy = -miny * 81 + (halfUp ? 40.5f : 0);
-            float x = -277.5f + 69 * b.hint_posi_x - cx, y = 81 * b.hint_posi_y + (b.hint_posi_x % 2 != 0 ? 40.5f : 0) - cy - 150;
-            yield return FormattableString.Invariant($"drag m_trans_root_wait/GameBlock(Clone){(i < blocks.Length - 1 ? "#1" : "")} {x} {y}");
-        }
-        yield return "wait 3";
+        TableStage table = JsonConvert.DeserializeObject<TableTheme>(File.ReadAllText(path)).stages.First(s => s.index == stage);
+        return Play.Solve(table).Append("wait 3");
     }
 
-    /// <summary>The screens printed by the run's `show` commands, in order.</summary>
-    static string[] Shows(string output) => output.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
     static StageSaveData Saved(int theme, int stage) => Stage.GetModeByType(MODE_TYPE.CLASSIC).GetThemeByIndex(theme).save_data.GetStageByIndex(stage);
 
     [Fact]
@@ -60,7 +47,7 @@ public class StageTests
         string output = Run(dir, new[] { "tap btn_classic", "wait 2", "tap ScrollThemeItem(Clone)#3/m_btn_theme", "wait 2", "show",
             "tap PopupNoticeTheme(Clone)/m_btn_ok", "wait 2", "tap ScrollThemeItem(Clone)#2/m_btn_theme", "wait 2", "show",
             "tap SceneStageList(Clone)/m_btn_back", "wait 2", "tap SceneThemeList(Clone)/btn_back", "wait 2", "show" });
-        string[] shows = Shows(output);
+        string[] shows = Play.Shows(output);
         Assert.Contains("Not enough stars!", shows[0]);
         Assert.Contains("SceneStageList(Clone)", shows[1]);
         Assert.Contains("SceneTitle(Clone)", shows[2]);
@@ -86,7 +73,7 @@ public class StageTests
             "tap PopupShop(Clone)/m_btn_back", "wait 2", "tap m_scroll_item(Clone)#2/m_array_stage_item[0]/m_btn_stage", "wait 3" });
         Assert.Contains("(nothing to tap: m_scroll_item(Clone)#2/m_array_stage_item[1]/m_btn_stage)", output);
         Assert.Contains("OpenURL market://details?id=com.fenrodex.WoodBlockPuzzle88", output);
-        Assert.Contains("PopupShop(Clone)", Shows(output)[0]);                  // the ad row's HINT ad, then the shop button
+        Assert.Contains("PopupShop(Clone)", Play.Shows(output)[0]);                  // the ad row's HINT ad, then the shop button
         Assert.Equal(2, Play.Count(output, "View action=SHOP"));
         Assert.Equal(1, Play.Count(output, "unity Start_Stage A01001"));
         Assert.Equal(SCENE_TYPE.INGAME, Data.m_scene_type);
@@ -100,9 +87,9 @@ public class StageTests
         string output = Run(dir, Open(2), new[] { "drag m_trans_root_wait/GameBlock(Clone)#2 300 300", "wait 1", "show",
             "tap m_btn_reset", "wait 1" }, Solve(1, 1), new[] { "show" });
         Assert.Contains("sound m_source_block_put_failed", output);
-        Assert.Contains("m_trans_root_put (-277.5,0)\n    m_trans_root_wait", Shows(output)[0]);   // nothing on the board
+        Assert.Contains("m_trans_root_put (-277.5,0)\n    m_trans_root_wait", Play.Shows(output)[0]);   // nothing on the board
         Assert.Contains("End Game", output);
-        Assert.Contains("PopupResultClearStage(Clone)", Shows(output)[1]);
+        Assert.Contains("PopupResultClearStage(Clone)", Play.Shows(output)[1]);
         // The shadow was shown on the drop cell while dragging and hidden on the drop.
         var bm = MonoSingleTon<GameManager>.Instance.blockmanager;
         for (int i = 0; i < bm.m_trans_root_put.childCount; i++)
@@ -123,7 +110,7 @@ public class StageTests
             "tap m_scroll_item(Clone)#2/m_array_stage_item[1]/m_btn_stage", "wait 3" }, Solve(1, 2), new[] { "tap m_btn_next", "wait 3" },
             Solve(1, 3), new[] { "tap m_btn_home", "wait 2", "show" });
         Assert.Contains("unity Start_Stage A01003", output);
-        Assert.Contains("SceneTitle(Clone)", Shows(output)[0]);
+        Assert.Contains("SceneTitle(Clone)", Play.Shows(output)[0]);
         Assert.Equal(3, Data.m_star_count);
         Assert.True(Saved(1, 4).isOpen);
     }
@@ -132,7 +119,7 @@ public class StageTests
     public void Hint_spends_one_and_shows_the_outline_idle_twinkles_and_none_opens_the_shop()
     {
         string output = Run(Ready(hints: 1), Open(2), new[] { "tap m_btn_hint", "wait 3", "show", "wait 11", "show", "tap m_btn_hint", "wait 2", "show" });
-        string[] shows = Shows(output);
+        string[] shows = Play.Shows(output);
         Assert.Equal(1, Play.Count(output, "unity Use_Hint A01001=1"));
         // Block 0's hint cell (3,3): -277.5 + 3*69, 3*81 + 40.5.
         Assert.Contains("m_trans_root_hint (-277.5,0)\n      GameBlock(Clone) (-70.5,283.5)", shows[0]);
@@ -154,7 +141,7 @@ public class StageTests
         string output = Run(dir, Open(2, "m_scroll_item(Clone)#6/m_array_stage_item[3]/m_btn_stage"), Solve(1, 20),
             new[] { "show", "tap m_btm_ok", "wait 3", "show", "tap PopupResultClearTheme(Clone)/m_btm_ok", "wait 2", "show" });
         Assert.Contains("Get_Hint CLEAR_STAGE_20TH=1", output);
-        string[] shows = Shows(output);
+        string[] shows = Play.Shows(output);
         Assert.Contains("PopupResultClearHintStage(Clone)", shows[0]);
         Assert.Contains("PopupResultClearTheme(Clone)", shows[1]);
         Assert.Contains("SceneThemeList(Clone)", shows[2]);
@@ -189,8 +176,8 @@ public class StageTests
             "tap m_btn_no", "wait 2", "show" }, Open(2).Skip(4), new[] { "tap inGameUI/m_btn_back", "wait 2", "show" },
             Open(2).Skip(4), new[] { "tap m_btn_quest", "wait 2" });
         Assert.Contains("text=\"Game paused\"", output);
-        Assert.Contains("SceneStageList(Clone)", Shows(output)[1]);
-        Assert.Contains("SceneStageList(Clone)", Shows(output)[2]);
+        Assert.Contains("SceneStageList(Clone)", Play.Shows(output)[1]);
+        Assert.Contains("SceneStageList(Clone)", Play.Shows(output)[2]);
         Assert.Equal(3, Play.Count(output, "unity Start_Stage A01001"));
         Assert.Equal(SCENE_TYPE.QUEST_LIST, Data.m_scene_type);
     }
@@ -203,7 +190,7 @@ public class StageTests
             // block 0 went back behind block 1 in the wait area
             "drag m_trans_root_wait/GameBlock(Clone)#2 -174 133.5", "drag m_trans_root_wait/GameBlock(Clone) 136.5 52.5", "wait 3",
             "tap m_btn_next", "wait 3" }, Solve(7, 2), new[] { "show", "tap m_btn_ok", "wait 2", "show" });
-        string[] shows = Shows(output);
+        string[] shows = Play.Shows(output);
         Assert.DoesNotContain("PopupPause", output);        // no pause during the tutorial
         // The hand and the outline point at block 0's cell (1,3).
         Assert.Contains("Canvas (0,0)\n  Tutorial (0,0)\n    TutorialClassic(Clone) (0,0)\n      m_img_howtoplay (0,0)\n      m_trans_root_block (-277.5,0)\n      obj_hands[0]", shows[0]);
@@ -227,8 +214,8 @@ public class StageTests
             "drag m_trans_root_put/GameBlock(Clone)#1 300 -300", "wait 1", "show" });
         Assert.Equal(2, Play.Count(output, "unity Start_Stage A01001"));
         Assert.DoesNotContain("sound m_source_block_select", output.Substring(output.IndexOf("> tap m_btn_restart")));
-        Assert.Contains("m_trans_root_put (-277.5,0)\n      GameBlock(Clone)#1 (-70.5,283.5)", Shows(output)[0]);
-        Assert.Contains("GameBlock(Clone)#2 (-139.5,162)", Shows(output)[0]);
+        Assert.Contains("m_trans_root_put (-277.5,0)\n      GameBlock(Clone)#1 (-70.5,283.5)", Play.Shows(output)[0]);
+        Assert.Contains("GameBlock(Clone)#2 (-139.5,162)", Play.Shows(output)[0]);
         Assert.Equal(1, Data.m_star_count);
     }
 
@@ -237,7 +224,7 @@ public class StageTests
     {
         string output = Run(Ready(hints: 2), Open(2), new[] { "tap m_btn_ad", "wait 3", "show" });
         Assert.Contains("Get_Hint SHOW_AD_INGAME=5", output);
-        Assert.Contains("PopupReward(Clone)", Shows(output)[0]);
+        Assert.Contains("PopupReward(Clone)", Play.Shows(output)[0]);
         Assert.Equal(7, Data.m_hint_count);
         Assert.Equal(1, Data.achievement.m_achievement_datas.First(a => a.type == ACHIEVEMENT_TYPE.VIEW_AD).current);
     }
