@@ -163,7 +163,7 @@ public class GameBlockManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A cleared story stage loaded with clear data is shown solved and locked. Every other case
+    /// A cleared normal stage loaded with clear data is shown solved and locked. Every other case
     /// starts with all pieces waiting and movable.
     /// </summary>
     public void SetStageData(TableStage stage_data, StageSaveData saved_data)

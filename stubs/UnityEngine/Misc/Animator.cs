@@ -48,7 +48,7 @@ namespace UnityEngine
         }
 
         /// <summary>An object carrying a component that a default clip ("enable") plays for gets its Animator, as its
-        /// prefab would have one. Called every frame by the services' runner for the live objects.</summary>
+        /// prefab would have one. Called by Engine.Step at the start of every frame for the live objects.</summary>
         internal static void AttachCompanions()
         {
             if (s_companion_types == null)
