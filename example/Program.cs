@@ -1,5 +1,6 @@
-// The host: `dotnet run --project example [SCENE]` boots SCENE (default InitScene) on the engine stand-in, runs
-// two seconds of frames, then follows one command a line from standard input (see README / DESIGN "The example").
+// The host: `dotnet run --project example [SCENE]` boots SCENE (default InitScene) on the engine stand-in, applies
+// the `set` lines at the top of standard input, runs two seconds of frames, then follows one command a line from
+// standard input (see README / DESIGN "The example").
 using System;
 using System.Globalization;
 using StandIn;
@@ -10,12 +11,16 @@ static class Program
     static int Main(string[] args)
     {
         Engine.Boot(args.Length > 0 ? args[0] : "InitScene");
-        Engine.RunFor(2f);
+        string seed = Environment.GetEnvironmentVariable("HEXA_SEED");     // unset: a new seed each start, as in Unity
+        UnityEngine.Random.InitState(string.IsNullOrEmpty(seed) ? System.Random.Shared.Next() : int.Parse(seed, CultureInfo.InvariantCulture));
+        bool started = false;
         string line;
         while (!Engine.IsQuit && (line = Console.ReadLine()) != null)
         {
             string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0 || w[0].StartsWith("#")) continue;
+            // The inspector's values are there before the first frame: `set` lines at the top of the input apply first.
+            if (!started && !w[0].Equals("set", StringComparison.OrdinalIgnoreCase)) { started = true; Engine.RunFor(2f); }
             Engine.Print("> " + line.Trim());
             float wait = 0.5f;
             switch (w[0].ToLowerInvariant())
@@ -37,8 +42,9 @@ static class Program
                 case "quit": Application.Quit(); break;
                 default: Engine.Print("(commands: tap NAME, drag NAME X Y, key NAME, pause, resume, wait SECONDS, show, add TYPE, set NAME FIELD VALUE, quit)"); wait = 0f; break;
             }
-            if (wait > 0f) Engine.RunFor(wait);
+            if (wait > 0f && started) Engine.RunFor(wait);
         }
+        if (!started) Engine.RunFor(2f);
         return 0;
     }
 

@@ -1346,6 +1346,7 @@ public class ThemeSaveData
     {
         isOpen = save_data.isOpen;
         isClear = save_data.isClear;
+        isGetReward = save_data.isGetReward;
 
         if (save_data.stages != null)
         {

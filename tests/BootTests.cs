@@ -34,6 +34,15 @@ public class BootTests
         string after = output.Substring(output.LastIndexOf("> show"));
         Assert.DoesNotContain("PopupDailyBonus(Clone)", after);
         Assert.Contains("SceneThemeList(Clone)", after);
+
+        // Unseeded, each start draws anew (the next number after two like runs differs).
+        Play.Seed = null;
+        try
+        {
+            float[] next = Enumerable.Range(0, 2).Select(_ => { Play.Run(Play.NewDir(), null, "wait 1"); return UnityEngine.Random.value; }).ToArray();
+            Assert.NotEqual(next[0], next[1]);
+        }
+        finally { Play.Seed = "0"; }
     }
 
     [Fact]

@@ -78,24 +78,27 @@ public class ComponentTests
     public void TestLoadFile_loads_every_stage_table_from_json_and_from_binary()
     {
         string json = Run("TestLoadFile");
-        Assert.Contains("Time = ", json);
+        Assert.True(float.Parse(Regex.Match(json, @"Time = (\S+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) > 0f);  // real time
         string stages = Stages();
         Assert.Equal(70, Singleton<TableManager>.Instance.stage.dic_stage.Count);
 
-        // load_binary is an inspector value read in Start: set before the first frame, as a scene holds it.
-        string binary = WithError(() =>
-        {
-            Environment.SetEnvironmentVariable("HEXA_DATA_DIR", Play.NewDir());
-            Play.ResetGame();
-            Engine.Boot("TestLoadFile");
-            Engine.Set("TestLoadFile", "load_binary", "true");
-            Engine.RunFor(1f);
-            return "";
-        });
-        Assert.Contains("Time = ", binary);
+        // load_binary is an inspector value read in Start: a `set` at the top of the input is there before the first frame.
+        TextWriter err0 = Console.Error;
+        Console.SetError(new ToOutput());
+        string binary;
+        try { binary = Play.Run(Play.NewDir(), "TestLoadFile", "set TestLoadFile load_binary true", "wait 1"); }
+        finally { Console.SetError(err0); }
+        Assert.Matches(@"load_binary = True\n[\s\S]*Time = ", binary);
         Assert.DoesNotContain("Exception", binary);
         Assert.Equal(stages, Stages());     // the shipped binary tables match the JSON ones
         Assert.Equal(20, Data.stage.m_mode_data[0].themes[0].save_data.stages.Length);
+    }
+
+    /// <summary>Standard error written in line with standard output, whichever writer that is at the time.</summary>
+    sealed class ToOutput : TextWriter
+    {
+        public override System.Text.Encoding Encoding => Console.Out.Encoding;
+        public override void Write(char value) => Console.Out.Write(value);
     }
 
     [Fact]
@@ -118,8 +121,8 @@ public class ComponentTests
     [Fact]
     public void TestTweenRotate_turns_its_target_and_starts_over()
     {
-        Play.Run(Play.NewDir(), "TestTweenRotate", "wait 0.5");
-        float z = UnityEngine.Object.FindObjectOfType<TestTweenRotate>().m_tran_target.localEulerAngles.z;
+        string output = Play.Run(Play.NewDir(), "TestTweenRotate", "wait 0.5", "show");
+        float z = float.Parse(Regex.Match(output, @"m_tran_target \(0,0\) rotation=\(0,0,([\d.]+)\)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
         Assert.InRange(z, 20f, 25f);     // 2.5 s: one 2 s turn to 90 degrees done, a quarter of the next
     }
 
@@ -137,17 +140,15 @@ public class ComponentTests
     [Fact]
     public void TestCenterOnChild_moves_its_scrolls_and_MoveScroll()
     {
-        Play.Run(Play.NewDir(), "TestCenterOnChild", "set TestCenterOnChild m_test_target 0.25", "set TestCenterOnChild m_test_loop true", "wait 1.5");
-        var t = UnityEngine.Object.FindObjectOfType<TestCenterOnChild>();
-        Assert.Equal(0.25f, t.loop_scroll.verticalNormalizedPosition);
+        string output = Play.Run(Play.NewDir(), "TestCenterOnChild", "set TestCenterOnChild m_test_target 0.25", "set TestCenterOnChild m_test_loop true",
+            "wait 1.5", "show");
+        Assert.Contains("loop_scroll (0,0) scroll=0.25\n  scroll (0,0) scroll=0\n", output);
 
-        Play.Run(Play.NewDir(), "TestCenterOnChild", "set TestCenterOnChild m_test_target 0.5", "set TestCenterOnChild m_test_SetContentAnchoredPosition true",
+        output = Play.Run(Play.NewDir(), "TestCenterOnChild", "set TestCenterOnChild m_test_target 0.5", "set TestCenterOnChild m_test_SetContentAnchoredPosition true",
             "wait 1.5", "set TestCenterOnChild m_move_item_index 3", "set TestCenterOnChild m_test_move_scoll true", "wait 1",
-            "set TestCenterOnChild m_testvelocity_down true");
-        t = UnityEngine.Object.FindObjectOfType<TestCenterOnChild>();
-        Assert.Equal(0.5f, t.scroll.verticalNormalizedPosition);
-        Assert.Equal(0.7f, t.loop_scroll.verticalNormalizedPosition, 3);  // item 3 of 11 (the scene's list length)
-        Assert.Equal(-1f, t.loop_scroll.velocity.y);
+            "set TestCenterOnChild m_testvelocity_down true", "show");
+        Assert.Contains("loop_scroll (0,0) scroll=0.7\n  scroll (0,0) scroll=0.5\n", output);  // item 3 of 11 (the scene's list length)
+        Assert.Equal(-1f, UnityEngine.Object.FindObjectOfType<TestCenterOnChild>().loop_scroll.velocity.y);
     }
 
     [Fact]
@@ -156,7 +157,7 @@ public class ComponentTests
         string output = Run(null, TITLE.Concat(new[] { "add TestOnGUI", "show", "tap ASDASDSAD#5", "tap ASDASDSAD", "tap ASDASDSAD#4",
             "tap ASDASDSAD#2", "tap ASDASDSAD#3", "tap Share", "tap Analytics", "wait 1" }).ToArray());
         Assert.Contains("OnGUI buttons: ASDASDSAD, ASDASDSAD#2, ASDASDSAD#3, ASDASDSAD#4, ASDASDSAD#5, Analytics, Share", output);
-        Assert.Contains("social signed in", output);
+        Assert.Contains("> tap ASDASDSAD#5\nsocial play games activated\n> tap ASDASDSAD\nsocial signed in", output);
         Assert.Contains("social achievements UI: 26 reported", output);
         Assert.Contains("social signed out", After(output, "tap ASDASDSAD#2"));
         Assert.Contains("android com.unity3d.player.UnityPlayer.currentActivity.startActivity(android.content.Intent)", output);

@@ -24,6 +24,9 @@ public static class Play
         return dir;
     }
 
+    /// <summary>HEXA_SEED of the runs: "0", so runs repeat (the same dice, the same missions); null seeds anew.</summary>
+    public static string Seed = "0";
+
     /// <summary>Boot, roll the first day's dice bonus and close it: the title is ready.</summary>
     public static readonly string[] Title = { "wait 4", "tap m_btn_ok", "wait 3", "tap m_btn_ok", "wait 2" };
 
@@ -35,6 +38,7 @@ public static class Play
     public static string Run(string dir, string scene, TextReader input)
     {
         Environment.SetEnvironmentVariable("HEXA_DATA_DIR", dir);
+        Environment.SetEnvironmentVariable("HEXA_SEED", Seed);
         ResetGame();
         TextReader in0 = Console.In;
         try
@@ -83,6 +87,7 @@ public static class Play
         var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll") + (scene == null ? "" : " " + scene))
         { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory };
         info.Environment["HEXA_DATA_DIR"] = dir;
+        info.Environment["HEXA_SEED"] = "0";
         using var p = Process.Start(info);
         p.StandardInput.Write(string.Join("\n", commands) + "\n");
         p.StandardInput.Close();

@@ -88,6 +88,9 @@ public class ShopTests
             "tap m_btn_ok", "wait 1", "tap m_btn_remove_ad", "wait 1", "pause", "resume", "wait 1");
         Assert.Contains("purchase 110_hint: paid", output);
         Assert.Equal(hints + 130, D.m_hint_count);
+        Assert.Contains("analytics google transaction id=", output);
+        Assert.Contains("affiliation=Hint Store revenue=0.99 USD", output);
+        Assert.Contains("Get_Hint INAPP=130", output);
         string notice = After(output, "PopupNoticeHintShop(Clone)");
         Assert.Contains("m_array_img_hint_count[0] (0,0) sprite=m_array_sprite_num[1]", notice);
         Assert.Contains("m_array_img_hint_count[1] (0,0) sprite=m_array_sprite_num[3]", notice);

@@ -116,7 +116,7 @@ public class StageTests
     }
 
     [Fact]
-    public void Hint_spends_one_and_shows_the_outline_idle_twinkles_and_none_opens_the_shop()
+    public void Hint_spends_one_and_shows_the_outline_idle_twinkles_till_a_touch_and_none_opens_the_shop()
     {
         string output = Run(Ready(hints: 1), Open(2), new[] { "tap m_btn_hint", "wait 3", "show", "wait 11", "show", "tap m_btn_hint", "wait 2", "show" });
         string[] shows = Play.Shows(output);
@@ -126,6 +126,7 @@ public class StageTests
         Assert.DoesNotContain("m_obj_twinkle", shows[0]);
         Assert.Contains("m_obj_twinkle", shows[1]);
         Assert.Contains("PopupShop(Clone)", shows[2]);
+        Assert.DoesNotContain("m_obj_twinkle", shows[2]);       // a tap is a touch: the idle twinkle stops
         Assert.Equal(0, Data.m_hint_count);
     }
 
@@ -148,6 +149,13 @@ public class StageTests
         Assert.Equal(1 + StaticData.hint_reward_clear_theme, Data.m_hint_count);
         Assert.True(Stage.GetModeByType(MODE_TYPE.CLASSIC).GetThemeByIndex(1).save_data.isGetReward);
         Assert.Equal(1, Data.achievement.m_achievement_datas.First(a => a.type == ACHIEVEMENT_TYPE.CLEAR_THEME && a.mode == MODE_TYPE.CLASSIC && a.theme == 1).current);
+
+        // After a restart the reward read back from the save is not paid again.
+        Data.SetLoadClearDataActive(false);
+        output = Run(dir, Open(2, "m_scroll_item(Clone)#6/m_array_stage_item[3]/m_btn_stage"), Solve(1, 20));
+        Assert.Contains("Clear_Stage A01020", output);
+        Assert.DoesNotContain("Get_Hint CLEAR_THEME", output);
+        Assert.Equal(1 + StaticData.hint_reward_clear_theme, Data.m_hint_count);
     }
 
     [Fact]
@@ -180,6 +188,11 @@ public class StageTests
         Assert.Contains("SceneStageList(Clone)", Play.Shows(output)[2]);
         Assert.Equal(3, Play.Count(output, "unity Start_Stage A01001"));
         Assert.Equal(SCENE_TYPE.QUEST_LIST, Data.m_scene_type);
+
+        // The clear closes the hidden pause popup; the next stage's pause still opens and stays.
+        output = Run(Ready(), Open(2), new[] { "key Escape", "wait 2", "tap m_btn_yes", "wait 2" }, Solve(1, 1),
+            new[] { "tap m_btn_next", "wait 3", "key Escape", "wait 2", "show" });
+        Assert.Contains("text=\"Game paused\"", Play.Shows(output)[0]);
     }
 
     [Fact]

@@ -115,7 +115,7 @@ namespace GooglePlayGames
         public static void InitializeInstance(PlayGamesClientConfiguration configuration) { }
 
         /// <summary>Makes Social answer through Play Games; here Social is already the one local platform.</summary>
-        public static PlayGamesPlatform Activate() { return Instance; }
+        public static PlayGamesPlatform Activate() { StandIn.Engine.Print("social play games activated"); return Instance; }
 
         public void SignOut() { Social.SignOut(); }
 

@@ -76,6 +76,7 @@ namespace StandIn
             s_behaviours.RemoveAll(b => b.m_destroyed);
             s_coroutines.RemoveAll(c => c.m_done);
             Input.s_down.Clear();
+            Time.s_in_frame.Reset();
         }
 
         /// <summary>Runs frames for that much game time (stops early at Application.Quit).</summary>

@@ -56,18 +56,19 @@ namespace StandIn
         }
 
         /// <summary>Clicks the active, enabled Button whose object is NAME (or whose path ends with NAME), the topmost
-        /// when several; otherwise presses the OnGUI button with that label during the next frame. Returns whether
-        /// anything was pressed.</summary>
+        /// when several; otherwise presses the OnGUI button with that label during the next frame. Either way the tap
+        /// is a touch: Input.touchCount is 1 during that frame. Returns whether anything was pressed.</summary>
         public static bool Tap(string name)
         {
             Button target = null;
             foreach (GameObject g in Objects.AllActive())
                 if (Matches(g, name))
                     foreach (Button b in g.GetComponents<Button>()) if (b.isActiveAndEnabled) target = b;
-            if (target != null) return target.Press();
-            s_gui_presses.Add(name);
-            s_gui_pressed = false;
+            s_gui_pressed = target != null && target.Press();
+            if (target == null) s_gui_presses.Add(name);
+            Input.s_touches = 1;
             Step();
+            Input.s_touches = 0;
             return s_gui_pressed;
         }
 
@@ -138,8 +139,8 @@ namespace StandIn
             return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The screen as text: every active object (indented path) with its world position, Text contents,
-        /// Image sprite name and whether it is a button.</summary>
+        /// <summary>The screen as text: every active object (indented path) with its world position, its rotation when
+        /// turned, Text contents, Image sprite name, scroll position and whether it is a button.</summary>
         public static string Show()
         {
             var sb = new StringBuilder();
@@ -151,11 +152,15 @@ namespace StandIn
                     for (Transform t = g.transform.m_parent; t != null; t = t.m_parent) depth++;
                     Vector3 p = g.transform.position;
                     sb.Append(' ', depth * 2).Append(DisplayName(g)).Append(FormattableString.Invariant($" ({p.x:0.#},{p.y:0.#})"));
+                    Vector3 turn = g.transform.localEulerAngles;
+                    if (turn != Vector3.zero) sb.Append(FormattableString.Invariant($" rotation=({turn.x:0.#},{turn.y:0.#},{turn.z:0.#})"));
                     foreach (Component c in g.m_components)
                     {
                         if (c is Text t && t.isActiveAndEnabled) sb.Append(" text=\"").Append(t.text?.Replace("\n", "\\n")).Append('"');
                         else if (c is Image i && i.isActiveAndEnabled && i.sprite != null) sb.Append(" sprite=").Append(i.sprite.name);
                         else if (c is Button b && b.isActiveAndEnabled) sb.Append(" [button]");
+                        else if (c is ScrollRect sr) sb.Append(FormattableString.Invariant($" scroll={sr.verticalNormalizedPosition:0.###}"));
+                        else if (c is LoopScrollRect lr) sb.Append(FormattableString.Invariant($" scroll={lr.verticalNormalizedPosition:0.###}"));
                     }
                     sb.AppendLine();
                 }

@@ -7,14 +7,17 @@ using StandIn;
 
 namespace UnityEngine
 {
-    /// <summary>Game time advances by a fixed step per frame (no wall clock), so runs repeat exactly.</summary>
+    /// <summary>Game time advances by a fixed step per frame (no wall clock), so runs repeat exactly; the real time
+    /// clock is game time plus the real time spent so far inside the frame that runs (a measurement within one call).</summary>
     public static class Time
     {
         internal static float s_delta, s_unscaled_delta, s_time, s_unscaled_time;
         internal static int s_frame;
-        internal static void Reset() { s_delta = s_unscaled_delta = s_time = s_unscaled_time = 0f; s_frame = 0; timeScale = 1f; }
+        internal static readonly System.Diagnostics.Stopwatch s_in_frame = new System.Diagnostics.Stopwatch();
+        internal static void Reset() { s_delta = s_unscaled_delta = s_time = s_unscaled_time = 0f; s_frame = 0; timeScale = 1f; s_in_frame.Reset(); }
         internal static void Advance(float step)
         {
+            s_in_frame.Restart();
             s_unscaled_delta = step;
             s_delta = step * timeScale;
             s_time += s_delta;
@@ -25,7 +28,7 @@ namespace UnityEngine
         public static float deltaTime => s_delta;
         public static float time => s_time;
         public static float unscaledTime => s_unscaled_time;
-        public static float realtimeSinceStartup => s_unscaled_time;
+        public static float realtimeSinceStartup => s_unscaled_time + (float)s_in_frame.Elapsed.TotalSeconds;
         public static int frameCount => s_frame;
     }
 

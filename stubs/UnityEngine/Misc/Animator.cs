@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Animator. The clips are art and are not here; what the game's code waits on is their
 // animation events, and those still fire: SetTrigger (or enabling, for a default clip) starts the clips that
 // AnimatorEvents.Table names, and each calls its event method a short game time later - only while the Animator is
-// enabled and its object active (disabling it drops the clips in progress, as Unity resets a disabled Animator).
+// enabled and its object active (a trigger set while not plays nothing, and disabling it drops the clips in
+// progress, as Unity resets a disabled Animator).
 using System.Collections.Generic;
 using StandIn;
 
@@ -13,7 +14,7 @@ namespace UnityEngine
 
         readonly List<Playing> m_playing = new List<Playing>();
 
-        public void SetTrigger(string name) { Begin(name); }
+        public void SetTrigger(string name) { if (isActiveAndEnabled) Begin(name); }
 
         void OnEnable() { Begin("enable"); }
         void OnDisable() { m_playing.Clear(); }
