@@ -103,7 +103,7 @@ namespace UnityEngine
         None = 0, Return = 13, Escape = 27, Space = 32
     }
 
-    /// <summary>The host (StandIn.Engine) presses keys for one frame and holds a touch while it drags.</summary>
+    /// <summary>The host (StandIn.Engine) presses keys for one frame and holds a touch while it drags or a tap's frame runs.</summary>
     public static class Input
     {
         internal static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
