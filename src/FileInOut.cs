@@ -139,7 +139,7 @@ public class FileInOut
     /// <returns></returns>
     public static bool CheckDirectoryEnable(string dirPath, bool isCreate = true)
     {
-        DirectoryInfo directoryInfo = new DirectoryInfo(dirPath);
+        DirectoryInfo directoryInfo = new DirectoryInfo(string.IsNullOrEmpty(dirPath) ? "." : dirPath);
 
         if (isCreate && !directoryInfo.Exists)
         {
@@ -159,7 +159,7 @@ public class FileInOut
     /// <returns></returns>
     public static bool CheckFileEnable(string dirPath, string filePath)
     {
-        DirectoryInfo directoryInfo = new DirectoryInfo(dirPath);
+        DirectoryInfo directoryInfo = new DirectoryInfo(string.IsNullOrEmpty(dirPath) ? "." : dirPath);
 
         // Checks the directory first so the file check is skipped when the folder is missing.
         if (!directoryInfo.Exists) return false;
@@ -239,9 +239,8 @@ public class FileInOut
     {
         string path = dir + file;
         BinaryFormatter bf = new BinaryFormatter();
-        // OpenOrCreate without truncation: writing a shorter object over a longer file leaves
-        // trailing bytes from the old content.
-        FileStream fs = File.Open(path, FileMode.OpenOrCreate);
+        // Create truncates an existing file, so a shorter object leaves no old bytes behind.
+        FileStream fs = File.Open(path, FileMode.Create);
         bf.Serialize(fs, t);
         fs.Close();
     }

@@ -203,12 +203,16 @@ public class GameBlock : MonoBehaviour
                 max_x = x;
             }
 
-            // Strict less-than means the first tile found on the lowest row decides isHalfUp.
-            // Later tiles on the same row in a different column parity don't change it.
+            // isHalfUp holds only when every tile of the lowest row is in an odd column, whatever
+            // the order of the tiles.
             if (y < min_y)
             {
                 min_y = y;
                 isHalfUp = (x % 2 == 0 ? false : true);
+            }
+            else if (y == min_y && x % 2 == 0)
+            {
+                isHalfUp = false;
             }
 
             if (y > max_y)

@@ -123,8 +123,9 @@ public class ImageNumber : MonoBehaviour
     public void SetNumberEffect(long value)
     {
         m_number_value = value;
-        // A running effect is not stopped first, so calling this again starts a second coroutine
-        // alongside the first.
+        // A running effect is stopped first, so only one coroutine sets the number.
+        if (m_coroutine_number_effect != null)
+            StopCoroutine(m_coroutine_number_effect);
         m_coroutine_number_effect = StartCoroutine(NumberEffect());
     }
 

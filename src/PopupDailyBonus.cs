@@ -85,6 +85,7 @@ public class PopupDailyBonus : PopupBase {
 		MonoSingleTon<UIManager>.Instance.ClosePopup (this);
 
 		RemoveButtonEvent ();
+		Singleton<DataManager>.Instance.m_event_change_language.RemoveListener(SetLanguage);
 	}
 
 	void AddButtonEvent()

@@ -55,6 +55,7 @@ public class PopupNoticeHintShop : PopupBase
 
         m_obj_hint.SetActive(false);
 
+        m_num_current_hint.SetNumber(Singleton<DataManager>.Instance.m_hint_count);
         SetUI();
 
         SetLanguage();

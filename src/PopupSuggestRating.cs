@@ -17,8 +17,8 @@ public class PopupSuggestRating : PopupBase
     {
         if(!isBackKeyEnable) return;
 
-        // The back key only runs the base behaviour and does not call Close here.
         base.AndroidBackKey();
+        Close();
     }
     #endregion
 

@@ -126,13 +126,14 @@ public class ScrollDailyItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Checkmark and unlock follow isOpen. Progress is always shown as 0 or 1 out of 1.
+    /// The checkmark follows isClear, lock and unlock follow isOpen. Progress is always shown as 0
+    /// or 1 out of 1.
     /// </summary>
     private void ScrollCellIndex(int idx) {
         m_daily_data = Singleton<DataManager>.Instance.daily.m_daily_data[idx];
         m_img_title.sprite = getTitleSprite(m_daily_data.type);
         m_img_title.SetNativeSize();
-        m_obj_clear.SetActive(m_daily_data.isOpen);
+        m_obj_clear.SetActive(m_daily_data.isClear);
         m_obj_lock.SetActive(!m_daily_data.isOpen);
         m_obj_unlock.SetActive(m_daily_data.isOpen);
         m_num_current_count.SetNumber((m_daily_data.isClear ? 1 : 0));

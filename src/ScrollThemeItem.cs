@@ -82,6 +82,12 @@ public class ScrollThemeItem : MonoBehaviour
     }
 
     private void ScrollCellIndex(int idx) {
+        // A row bound to another theme before the delayed reset ends that reset on its own theme
+        // first.
+        if (IsInvoking("ChangeShowClear") && m_theme_data != Singleton<DataManager>.Instance.stage.m_selected_mode_data.themes[idx]) {
+            CancelInvoke("ChangeShowClear");
+            ChangeShowClear();
+        }
         m_theme_data = Singleton<DataManager>.Instance.stage.m_selected_mode_data.themes[idx];
         m_img_title.sprite = GetTitleSprite(m_theme_data.theme);
         m_img_title.SetNativeSize();

@@ -135,14 +135,14 @@ public class TestPopupPermission : MonoBehaviour
     }
 
     /// <summary>
-    /// Quits only if a denied permission is in needPermissions; denials outside that list leave the
-    /// popup open without calling m_complete.
+    /// Quits only if a denied permission is in needPermissions; denials outside that list go on as
+    /// if all were granted.
     /// </summary>
     public void OnRequestResult(ResultEventArgs args)
     {
+        bool needQuit = false;
         if(args.denined.Length > 0)
         {
-            bool needQuit = false;
             for(int i=0; i< args.denined.Length; i++)
             {
                 for( int j=0; j < this.needPermissions.Length; j++)
@@ -166,7 +166,7 @@ public class TestPopupPermission : MonoBehaviour
             }
 
         }
-        else
+        if(!needQuit)
         {
             // m_complete runs before the popup is hidden.
             if(m_complete != null)

@@ -9,6 +9,8 @@ public class TestText : MonoBehaviour {
     public Text m_text;
     public bool test;
 
+    UnityEngine.Events.UnityAction<int> m_action_hint_count;
+
 
     void Start()
     {
@@ -17,12 +19,17 @@ public class TestText : MonoBehaviour {
             m_text = GetComponent<Text>();
         }
 
-        // The listener is never removed, so it stays on the event after this object is destroyed.
-        Singleton<DataManager>.Instance.m_event_hint_count.AddListener((hint) =>
+        // The listener is removed again when this object is destroyed.
+        Singleton<DataManager>.Instance.m_event_hint_count.AddListener(m_action_hint_count = (hint) =>
          {
              m_text.text = hint.ToString();
          });
 
+    }
+
+    void OnDestroy()
+    {
+        Singleton<DataManager>.Instance.m_event_hint_count.RemoveListener(m_action_hint_count);
     }
 
     void Update()

@@ -70,5 +70,39 @@ public class BootTests
         var theme = new TableTheme { stages = new[] { new TableStage { index = 3 } } };
         FileInOut.WriteBinary(path, theme);
         Assert.Equal(3, FileInOut.ReadBInary<TableTheme>(path).stages[0].index);
+
+        // A bare file name is read and written in the working directory.
+        string cwd = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(Play.NewDir());
+        try
+        {
+            FileInOut.WriteFile("bare.json", "{}", true);
+            Assert.Equal("{}", FileInOut.ReadFile("bare.json", true));
+            Assert.True(File.Exists("bare.json"));
+        }
+        finally { Directory.SetCurrentDirectory(cwd); }
+    }
+
+    [Fact]
+    public void Permission_denials_quit_only_for_a_needed_permission()
+    {
+        Play.Run(Play.NewDir(), "TestPopupPermission", "wait 0.1");
+        var popup = UnityEngine.Object.FindObjectOfType<TestPopupPermission>();
+        popup.Init();
+        popup.needPermissions = new[] { "android.permission.WRITE_EXTERNAL_STORAGE" };
+        int completed = 0;
+        popup.m_complete = () => completed++;
+        popup.m_obj_popup.SetActive(true);
+
+        popup.OnRequestResult(new ResultEventArgs(new[] { "android.permission.CAMERA" }));   // not needed: the intro goes on
+        Assert.Equal(1, completed);
+        Assert.False(popup.m_obj_popup.activeSelf);
+        StandIn.Engine.RunFor(0.1f);
+        Assert.False(StandIn.Engine.IsQuit);
+
+        popup.OnRequestResult(new ResultEventArgs(new[] { "android.permission.CAMERA", "android.permission.WRITE_EXTERNAL_STORAGE" }));
+        StandIn.Engine.RunFor(0.1f);
+        Assert.True(StandIn.Engine.IsQuit);
+        Assert.Equal(1, completed);
     }
 }

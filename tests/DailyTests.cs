@@ -37,16 +37,20 @@ public class DailyTests
         }
     }
 
+    /// <summary>The lines of the list's cell K in a `show` screen.</summary>
+    static string Cell(string screen, int k) => screen.Split($"ScrollDailyItem(Clone)#{k} ")[1].Split("ScrollDailyItem(Clone)#")[0];
+
     [Fact]
     public void A_daily_mission_is_opened_played_and_cleared_through_the_list()
     {
         string dir = Play.NewDir();
-        string first = Play.Run(dir, null, Then("show", "tap ScrollDailyItem(Clone)#1/m_btn_daily", "wait 2", "show", "tap m_btn_ok", "wait 2"));
+        string first = Play.Run(dir, null, Then("show", "tap ScrollDailyItem(Clone)#1/m_btn_daily", "wait 2", "show", "tap m_btn_ok", "wait 2", "show"));
         // One cell per mission of Tables/daily, each 0/1; EASY costs no star and opens.
         Assert.Equal(5, Daily.m_daily_data.Length);
         Assert.Contains("ScrollDailyItem(Clone)#5", first);
         Assert.DoesNotContain("ScrollDailyItem(Clone)#6", first);
         Assert.Contains("<color=#45F3FAFF>EASY</color> is now unlocked!", first);
+        Assert.DoesNotContain("m_obj_clear", Cell(Play.Shows(first)[2], 1));    // open, 0/1: no checkmark yet
         DailyMissionData easy = Mission(DAILY_MISSION_TYPE.EASY);
         Assert.True(easy.isOpen);
         (MODE_TYPE mode, int theme, int stage, int hints) = (easy.mode, easy.theme_index, easy.stage_index, easy.hint_count);
@@ -75,6 +79,7 @@ public class DailyTests
         Assert.Contains("SceneDailyList(Clone)", shows[2]);
         Assert.DoesNotContain("PopupClearDaily(Clone)", shows[2]);
         Assert.Contains("m_num_current_count (0,0)\n            show (0,0)\n              Number (0,0) sprite=m_sprite_numbers[1]", shows[2].Replace("\r", ""));
+        Assert.Contains("m_obj_clear", Cell(shows[2], 1));
         Assert.Contains("You have already completed this daily mission.", shows[3]);
 
         // Another restart the same day keeps the day and the cleared mission (no new roll).

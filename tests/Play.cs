@@ -72,7 +72,7 @@ public static class Play
             TableBlock b = blocks[i];
             int minY = b.tiles.Min(t => t.y);
             float cx = -(b.tiles.Min(t => t.x) + b.tiles.Max(t => t.x)) / 2f * 69;
-            float cy = -minY * 81 + (b.tiles.First(t => t.y == minY).x % 2 != 0 ? 40.5f : 0f);
+            float cy = -minY * 81 + (b.tiles.Where(t => t.y == minY).All(t => t.x % 2 != 0) ? 40.5f : 0f);
             float x = -277.5f + 69 * b.hint_posi_x - cx;
             float y = 81 * b.hint_posi_y + (b.hint_posi_x % 2 != 0 ? 40.5f : 0f) - cy - 150;
             string name = "m_trans_root_wait/GameBlock(Clone)" + (i < blocks.Length - 1 ? "#1" : "");

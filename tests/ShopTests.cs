@@ -28,6 +28,10 @@ public class ShopTests
     /// <summary>Output from the last occurrence of TEXT on.</summary>
     static string After(string output, string text) => output.Substring(output.LastIndexOf(text, StringComparison.Ordinal));
 
+    /// <summary>The number that the hint notice's current-hint digits show.</summary>
+    static string CurrentHint(string notice) => string.Concat(Regex.Matches(notice.Split("m_num_current_hint ")[1].Split("m_obj_hint")[0],
+        @"m_sprite_numbers\[(\d)\]").Select(m => m.Groups[1].Value));
+
     static int Daily(string output) => int.Parse(Regex.Match(output, @"Get_Hint DAILY_LOGIN=(\d+)").Groups[1].Value);
 
     [Fact]
@@ -95,6 +99,7 @@ public class ShopTests
         Assert.Contains("m_array_img_hint_count[0] (0,0) sprite=m_array_sprite_num[1]", notice);
         Assert.Contains("m_array_img_hint_count[1] (0,0) sprite=m_array_sprite_num[3]", notice);
         Assert.Contains("m_array_img_hint_count[2] (0,0) sprite=m_array_sprite_num[0]", notice);
+        Assert.Equal((hints + 130).ToString(), CurrentHint(notice));   // the count after the purchase
         string removed = After(output, "> tap m_btn_remove_ad");
         Assert.Contains("purchase remove_ads1: paid", removed);
         Assert.Contains("ad banner 320x50 hidden", removed);
