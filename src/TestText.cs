@@ -11,7 +11,6 @@ public class TestText : MonoBehaviour {
 
     UnityEngine.Events.UnityAction<int> m_action_hint_count;
 
-
     void Start()
     {
         if(m_text == null)
