@@ -67,8 +67,7 @@ public class BlockTileManager : MonoSingleTon<BlockTileManager>
             }
         }
 
-        GameBlockTile block_tile = m_stack_block_tile.Pop();
-        return block_tile;
+        return m_stack_block_tile.Pop();
     }
 
     public GameBlockTile PopTile(Transform parent)
@@ -113,8 +112,7 @@ public class BlockTileManager : MonoSingleTon<BlockTileManager>
             }
         }
 
-        GameBlock block = m_stack_block.Pop();
-        return block;
+        return m_stack_block.Pop();
     }
 
     public GameBlock PopBlock(Transform parent)

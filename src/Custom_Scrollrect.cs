@@ -132,8 +132,8 @@ namespace GalvaTor
 
             if (item == null)
             {
-                GameObject obj = Instantiate(template.gameObject, parent) as GameObject;
-                item = obj.GetComponent<Custom_Scrollrect_Item>();
+                GameObject obj_item = Instantiate(template.gameObject, parent);
+                item = obj_item.GetComponent<Custom_Scrollrect_Item>();
                 item.m_template = template;
             }
 

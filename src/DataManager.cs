@@ -275,8 +275,7 @@ public class DataManager : Singleton<DataManager>
 
         public void SetSelectAchievemntData(int achievement_index)
         {
-            AchievementData data = getAchievementByIndex(achievement_index);
-            m_selected_achievement_data = data;
+            m_selected_achievement_data = getAchievementByIndex(achievement_index);
         }
 
         public void AddDailyLogin()
@@ -371,9 +370,9 @@ public class DataManager : Singleton<DataManager>
 
             achivement_data.ChangeState();
 
-            // The analytics place is the achievement type shifted by 7, so the two enums must stay
-            // aligned if either gains or loses a member.
-            AnalyticsManager.GET_HINT_PLACE place = (AnalyticsManager.GET_HINT_PLACE)((int)achivement_data.type + 7);
+            // The analytics place is the achievement type shifted onto the MISSION_ places, so the two
+            // enums must stay aligned if either gains or loses a member.
+            AnalyticsManager.GET_HINT_PLACE place = (AnalyticsManager.GET_HINT_PLACE)((int)achivement_data.type + (int)AnalyticsManager.GET_HINT_PLACE.MISSION_LOGIN);
             AnalyticsManager.Instance.SendGetHint(place, achivement_data.reward);
             DataManager.Instance.AddHintCount(achivement_data.reward);
 

@@ -63,21 +63,19 @@ public class FirebaseAnayliticsManager : Singleton<FirebaseAnayliticsManager>
     /// </summary>
     string getAnalyticParamName()
     {
-        string theme_format = string.Empty;
+        string mode_letter = string.Empty;
 
         switch (Singleton<DataManager>.Instance.stage.m_selected_mode)
         {
-            case MODE_TYPE.CLASSIC: { theme_format = "A"; } break;
-            case MODE_TYPE.DOUBLE: { theme_format = "B"; } break;
-            case MODE_TYPE.TRICK: { theme_format = "C"; } break;
+            case MODE_TYPE.CLASSIC: { mode_letter = "A"; } break;
+            case MODE_TYPE.DOUBLE: { mode_letter = "B"; } break;
+            case MODE_TYPE.TRICK: { mode_letter = "C"; } break;
         }
 
-        string format = string.Format("{0}{1:D2}{2:D3}",
-            theme_format,
+        return string.Format("{0}{1:D2}{2:D3}",
+            mode_letter,
             Singleton<DataManager>.Instance.stage.m_selected_theme_index,
             Singleton<DataManager>.Instance.stage.m_selected_stage_index
         );
-
-        return format;
     }
 }

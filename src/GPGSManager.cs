@@ -169,7 +169,7 @@ public class GPGSManager
                 double percent = (double)(data.GetLastClearStageArrayIndex() + 1) / (double)data.save_data.stages.Length * 100d;
 
                 // Forces exactly 100 once the last stage is cleared.
-                if (((int)data.GetLastClearStageArrayIndex() + 1) == data.save_data.stages.Length)
+                if ((data.GetLastClearStageArrayIndex() + 1) == data.save_data.stages.Length)
                     percent = 100f;
 
                 // data.index is matched against the 1-based theme cases in getAchievementID.

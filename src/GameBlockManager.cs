@@ -244,8 +244,8 @@ public class GameBlockManager : MonoBehaviour
 
         while (list_temp.Count > 0)
         {
-            int out_count = Random.Range(0, list_temp.Count);
-            int index = list_temp[out_count];
+            int list_index = Random.Range(0, list_temp.Count);
+            int index = list_temp[list_index];
 
             list_temp.Remove(index);
             m_list_tile_sprite.Add(m_sprite_block_tiles[index]);

@@ -118,12 +118,12 @@ public class GameManager : MonoSingleTon<GameManager>
 		if(Singleton<DataManager>.Instance.stage.m_selected_mode == MODE_TYPE.CLASSIC && Singleton<DataManager>.Instance.stage.m_selected_theme_index == 7 &&
 			Singleton<DataManager>.Instance.stage.m_selected_stage_index == 1 && PlayerPrefs.GetInt("TUTORIAL_CLASSIC_FIRST", 0) == 0)
 		{
-			GameObject objTutorial = GameObject.Instantiate(Resources.Load<GameObject>("Tutorial/TutorialClassic")) as GameObject;
+			GameObject objTutorial = GameObject.Instantiate(Resources.Load<GameObject>("Tutorial/TutorialClassic"));
 		}
 		else if(Singleton<DataManager>.Instance.stage.m_selected_mode == MODE_TYPE.CLASSIC && Singleton<DataManager>.Instance.stage.m_selected_theme_index == 7 &&
 			Singleton<DataManager>.Instance.stage.m_selected_stage_index == 2 && PlayerPrefs.GetInt("TUTORIAL_CLASSIC_SECOND", 0) == 0)
 		{
-			GameObject objTutorial = GameObject.Instantiate(Resources.Load<GameObject>("Tutorial/TutorialClassic")) as GameObject;
+			GameObject objTutorial = GameObject.Instantiate(Resources.Load<GameObject>("Tutorial/TutorialClassic"));
 		}
 	}
 

@@ -64,9 +64,9 @@ public class ImageNumber : MonoBehaviour
 
     private void CreateNumbers()
     {
-        GameObject obj = new GameObject("Number");
+        GameObject obj_number = new GameObject("Number");
 
-        Image img_number = obj.AddComponent<Image>();
+        Image img_number = obj_number.AddComponent<Image>();
         img_number.raycastTarget = false;
         // Size is fixed when the image is created, so changing m_number_size later affects only
         // images created afterwards.

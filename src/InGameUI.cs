@@ -240,11 +240,11 @@ public class InGameUI : MonoBehaviour
 	/// </summary>
 	void ChangeStarCount(int star)
 	{
-		m_num_star.SetNumber ((long)star);
+		m_num_star.SetNumber (star);
 
-		float turn_width = m_num_star.GetTotalWitdh ();
+		float total_width = m_num_star.GetTotalWitdh ();
 
-		m_trans_star.localPosition = new Vector3 (70f - turn_width, 0f, 0f);
+		m_trans_star.localPosition = new Vector3 (70f - total_width, 0f, 0f);
 	}
 
 	/// <summary>
@@ -256,7 +256,7 @@ public class InGameUI : MonoBehaviour
 		m_obj_title.SetActive (Singleton<DataManager>.Instance.m_game_type ==  GAME_TYPE.NORMAL);
 
 		if (Singleton<DataManager>.Instance.stage.m_selected_stage_data != null) {
-			m_num_stage.SetNumber ((long)Singleton<DataManager>.Instance.stage.m_selected_stage_data.index);
+			m_num_stage.SetNumber (Singleton<DataManager>.Instance.stage.m_selected_stage_data.index);
 		}
 
 		if (Singleton<DataManager>.Instance.stage.m_selected_theme_data != null) {
@@ -270,9 +270,9 @@ public class InGameUI : MonoBehaviour
 
 		// Scales the theme image to a fixed height of 32 and keeps its aspect ratio; a 64x128
 		// sprite becomes 16x32.
-		float height = 32f/m_img_theme.sprite.rect.height;
+		float scale = 32f/m_img_theme.sprite.rect.height;
 
-		m_rect_theme.sizeDelta = new Vector2 (m_img_theme.sprite.rect.width * height, 32f); 
+		m_rect_theme.sizeDelta = new Vector2 (m_img_theme.sprite.rect.width * scale, 32f); 
 	}
 
 	public void InitStartEffect()
@@ -304,7 +304,7 @@ public class InGameUI : MonoBehaviour
 
 	void ChangeHintCount(int hint_count)
 	{
-		m_num_hint_count.SetNumber ((long)hint_count);
+		m_num_hint_count.SetNumber (hint_count);
 	}
 
 	/// <summary>

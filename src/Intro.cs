@@ -85,25 +85,25 @@ public class Intro : MonoBehaviour
     {
         string path = string.Format("{0}/{1}/mission.gg", Application.persistentDataPath, "Data");
         string data = FileInOut.ReadFile(path, true);
-        TextAsset assets1 = Resources.Load<TextAsset>(string.Format("Tables/mission"));
-        AchievementInfoData[] array1 = JsonConvert.DeserializeObject<AchievementInfoData[]>(assets1.text);
-        TextAsset assets2 = Resources.Load<TextAsset>(string.Format("Tables/achievement"));
-        AchievementTableData[] array2 = JsonConvert.DeserializeObject<AchievementTableData[]>(assets2.text);
+        TextAsset assets_mission = Resources.Load<TextAsset>("Tables/mission");
+        AchievementInfoData[] array_mission = JsonConvert.DeserializeObject<AchievementInfoData[]>(assets_mission.text);
+        TextAsset assets_achievement = Resources.Load<TextAsset>("Tables/achievement");
+        AchievementTableData[] array_achievement = JsonConvert.DeserializeObject<AchievementTableData[]>(assets_achievement.text);
 
 
         // A missing or empty save file gives null here, and the save pass below is skipped.
         AchievementSaveData[] savedatas = JsonConvert.DeserializeObject<AchievementSaveData[]>(data);
 
-        Singleton<DataManager>.Instance.achievement.m_achievement_datas = new AchievementData[array1.Length];
+        Singleton<DataManager>.Instance.achievement.m_achievement_datas = new AchievementData[array_mission.Length];
         for (int i = 0; i < Singleton<DataManager>.Instance.achievement.m_achievement_datas.Length; i++)
         {
-            Singleton<DataManager>.Instance.achievement.m_achievement_datas[i] = new AchievementData(array1[i]);
+            Singleton<DataManager>.Instance.achievement.m_achievement_datas[i] = new AchievementData(array_mission[i]);
             int index = Singleton<DataManager>.Instance.achievement.m_achievement_datas[i].index;
-            for (int j = 0; j < array2.Length; j++)
+            for (int j = 0; j < array_achievement.Length; j++)
             {
-                if(index == array2[j].index)
+                if(index == array_achievement[j].index)
                 {
-                    Singleton<DataManager>.Instance.achievement.m_achievement_datas[i].SetTableData(array2[j]);
+                    Singleton<DataManager>.Instance.achievement.m_achievement_datas[i].SetTableData(array_achievement[j]);
                     break;
                 }
             }
@@ -135,7 +135,7 @@ public class Intro : MonoBehaviour
     /// </summary>
     private IEnumerator LoadStageData()
     {
-        TextAsset info_assets = Resources.Load<TextAsset>(string.Format("Tables/info"));
+        TextAsset info_assets = Resources.Load<TextAsset>("Tables/info");
         TableModeInfo[] array_info = JsonConvert.DeserializeObject<TableModeInfo[]>(info_assets.text);
 
 
@@ -191,7 +191,7 @@ public class Intro : MonoBehaviour
     /// </summary>
     private IEnumerator LoadBinaryStageData()
     {
-        TextAsset info_assets = Resources.Load<TextAsset>(string.Format("Tables/info"));
+        TextAsset info_assets = Resources.Load<TextAsset>("Tables/info");
         TableModeInfo[] array_info = JsonConvert.DeserializeObject<TableModeInfo[]>(info_assets.text);
 
 
@@ -265,10 +265,10 @@ public class Intro : MonoBehaviour
             
         }
 
-        string path2 = string.Format("{0}/{1}/mode.json", Application.persistentDataPath, "Data");
-        string data2 = FileInOut.ReadFile(path2, true);
+        string mode_path = string.Format("{0}/{1}/mode.json", Application.persistentDataPath, "Data");
+        string mode_data = FileInOut.ReadFile(mode_path, true);
 
-        ModeSaveData[] savedatas = JsonConvert.DeserializeObject<ModeSaveData[]>(data2);
+        ModeSaveData[] savedatas = JsonConvert.DeserializeObject<ModeSaveData[]>(mode_data);
         // With no mode save, mode open flags stay as built. CalculateModeThemeOpen can still open
         // them later.
         if(null == savedatas || savedatas.Length == 0)
@@ -471,8 +471,7 @@ public class Intro : MonoBehaviour
     private void LoadTranslateData()
     {
         TextAsset assets = Resources.Load<TextAsset>("Tables/language");
-        string text = assets.text;
-        TableLanguageData[] array = JsonConvert.DeserializeObject<TableLanguageData[]>(text);
+        TableLanguageData[] array = JsonConvert.DeserializeObject<TableLanguageData[]>(assets.text);
 
         for (int i = 0; i < array.Length; i++)
         {
@@ -496,7 +495,7 @@ public class Intro : MonoBehaviour
     /// </summary>
     private void LoadDailyQuestData()
     {
-        TextAsset assets = Resources.Load<TextAsset>(string.Format("Tables/daily"));
+        TextAsset assets = Resources.Load<TextAsset>("Tables/daily");
         TableDaily[] array_daily = JsonConvert.DeserializeObject<TableDaily[]>(assets.text);
 
         Singleton<DataManager>.Instance.daily.m_daily_data = new DailyMissionData[array_daily.Length];
@@ -718,11 +717,10 @@ public class Intro : MonoBehaviour
         {
             test_permission.m_obj_popup.SetActive(true);
             yield return null;
-            UnityEngine.Events.UnityAction act = () =>
+            test_permission.m_complete = () =>
             {
                 StartCoroutine(StartIntro());
             };
-            test_permission.m_complete = act;
             test_permission.CheckPermissions();
         }
         else

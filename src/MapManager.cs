@@ -84,10 +84,10 @@ public class MapManager
 	{
 		bool enable = true;
 
-		// isEven is true for odd anchor columns, despite its name. In that case the block tiles in
+		// isOdd is true for odd anchor columns. In that case the block tiles in
 		// odd columns shift down one row. For example, with anchor x=3 and a tile at (1,0), the
 		// tile lands on cell (4,1).
-		bool isEven = posi_x % 2 == 0 ? false : true;
+		bool isOdd = posi_x % 2 == 0 ? false : true;
 
 		for(int i = 0, i_max = tiles.Length; i<i_max; i++)
 		{
@@ -96,7 +96,7 @@ public class MapManager
 			int comp_x = tiles[i].x + posi_x;
 			int comp_y = tiles[i].y + posi_y;
 
-			if(isEven)
+			if(isOdd)
 			{
 				if(tiles[i].x % 2 != 0)
 				{
@@ -122,13 +122,13 @@ public class MapManager
 
 	public void PutBlockToMap(TableBlockTile[] tiles, int posi_x, int posi_y)
 	{
-		bool isEven = posi_x % 2 == 0 ? false : true;
+		bool isOdd = posi_x % 2 == 0 ? false : true;
 		for(int i = 0, i_max = tiles.Length; i<i_max; i++)
 		{
 			int comp_x = tiles[i].x + posi_x;
 			int comp_y = tiles[i].y + posi_y;
 
-			if(isEven)
+			if(isOdd)
 			{
 				if(tiles[i].x % 2 != 0)
 				{
@@ -144,13 +144,13 @@ public class MapManager
 
 	public void SelectBlockOnTheMap(TableBlockTile[] tiles, int posi_x, int posi_y)
 	{
-		bool isEven = posi_x % 2 == 0 ? false : true;
+		bool isOdd = posi_x % 2 == 0 ? false : true;
 		for (int i = 0, i_max = tiles.Length; i < i_max; i++)
 		{
 			int comp_x = tiles[i].x + posi_x;
 			int comp_y = tiles[i].y + posi_y;
 
-			if(isEven)
+			if(isOdd)
 			{
 				if(tiles[i].x % 2 != 0)
 				{

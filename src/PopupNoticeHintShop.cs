@@ -104,23 +104,23 @@ public class PopupNoticeHintShop : PopupBase
     {
         // Splits the reward into hundreds, tens and units, e.g. 125 gives 1, 2, 5. Values of 1000
         // or more give a hundreds digit above 9, which m_array_sprite_num must then hold.
-        int hundred = (int)(Singleton<DataManager>.Instance.m_reward_hint_count / 100);
-        int number = (int)(Singleton<DataManager>.Instance.m_reward_hint_count / 10) % 10;
-        int digit = (int)Singleton<DataManager>.Instance.m_reward_hint_count % 10;
+        int hundred = Singleton<DataManager>.Instance.m_reward_hint_count / 100;
+        int ten = Singleton<DataManager>.Instance.m_reward_hint_count / 10 % 10;
+        int digit = Singleton<DataManager>.Instance.m_reward_hint_count % 10;
 
         if (hundred != 0)
         {
             m_array_img_hint_count[0].sprite = m_array_sprite_num[hundred];
-            m_array_img_hint_count[1].sprite = m_array_sprite_num[number];
+            m_array_img_hint_count[1].sprite = m_array_sprite_num[ten];
             m_array_img_hint_count[2].sprite = m_array_sprite_num[digit];
 
             m_array_img_hint_count[0].gameObject.SetActive(true);
             m_array_img_hint_count[1].gameObject.SetActive(true);
             m_array_img_hint_count[2].gameObject.SetActive(true);
         }
-        else if (hundred == 0 && number != 0)
+        else if (hundred == 0 && ten != 0)
         {
-            m_array_img_hint_count[0].sprite = m_array_sprite_num[number];
+            m_array_img_hint_count[0].sprite = m_array_sprite_num[ten];
             m_array_img_hint_count[1].sprite = m_array_sprite_num[digit];
 
             m_array_img_hint_count[0].gameObject.SetActive(true);

@@ -60,16 +60,16 @@ public class SceneStageList : SceneBase, ICustom_Scrollrect
         int index = Singleton<DataManager>.Instance.stage.m_selected_theme_data.GetLastOpenStageArrayIndex();
         // Four stages per row. Scrolls so the row holding the last open stage sits about three
         // rows down. Index 13 gives row ceil(14/4) = 4, minus 3, so the jump goes to row 1.
-        int ret = Mathf.CeilToInt((index + 1) / 4f) - 3;
+        int row_index = Mathf.CeilToInt((index + 1) / 4f) - 3;
 
         // Clamped to 0 for the first rows and to the last row index. If the row list is empty, the
         // upper clamp gives -1.
-        if (ret < 0)
-            ret = 0;
-        if (ret > Singleton<DataManager>.Instance.stage.m_list_stage_item_datas.Count - 1)
-            ret = Singleton<DataManager>.Instance.stage.m_list_stage_item_datas.Count - 1;
+        if (row_index < 0)
+            row_index = 0;
+        if (row_index > Singleton<DataManager>.Instance.stage.m_list_stage_item_datas.Count - 1)
+            row_index = Singleton<DataManager>.Instance.stage.m_list_stage_item_datas.Count - 1;
         
-        m_scroll_rect.JumpToDataIndex(ret, false);
+        m_scroll_rect.JumpToDataIndex(row_index, false);
     }
 
     void OnDisable()

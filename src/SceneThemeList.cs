@@ -45,12 +45,12 @@ public class SceneThemeList : SceneBase
 
         // Focuses the item before a theme with a pending clear effect. If none has one (-1), it
         // focuses the item before the last cleared theme, floored at 0. Effect index 5 jumps to 4.
-        int ret = Singleton<DataManager>.Instance.stage.m_selected_mode_data.GetShowEffectClearThemeIndex();
-        ret = ret == -1 ? Singleton<DataManager>.Instance.stage.m_selected_mode_data.GetLastClearThemeArrayIndex() - 1 : ret - 1;
-        if (ret < 0)
-            ret = 0;
+        int focus_index = Singleton<DataManager>.Instance.stage.m_selected_mode_data.GetShowEffectClearThemeIndex();
+        focus_index = focus_index == -1 ? Singleton<DataManager>.Instance.stage.m_selected_mode_data.GetLastClearThemeArrayIndex() - 1 : focus_index - 1;
+        if (focus_index < 0)
+            focus_index = 0;
 
-        m_move_scroll.MoveScrollByItemIndex(ret, false);
+        m_move_scroll.MoveScrollByItemIndex(focus_index, false);
 
         // Same sprite indexing as the stage list: one title per mode, starting at enum value 1.
         m_img_title.sprite = m_sprite_title[(int)Singleton<DataManager>.Instance.stage.m_selected_mode - 1];

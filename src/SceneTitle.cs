@@ -220,11 +220,11 @@ public class SceneTitle : SceneBase
         // read it later.
         Singleton<DataManager>.Instance.stage.SetSelectedMode(selected_mode);
 
-        GameModeData temp = Singleton<DataManager>.Instance.stage.GetModeByType(selected_mode);
+        GameModeData mode_data = Singleton<DataManager>.Instance.stage.GetModeByType(selected_mode);
 
         // An open mode goes straight to the theme list. A locked mode shows a notice instead and
         // never changes scene.
-        if (temp.isOpen)
+        if (mode_data.isOpen)
         {
             Singleton<DataManager>.Instance.SetSceneType(SCENE_TYPE.FADING);
 
@@ -244,7 +244,7 @@ public class SceneTitle : SceneBase
         {
             // Unlocking needs at least GetOpenStarCount stars, and equality is enough. This
             // matches the >= test that shows the can-open marker in SetButtonUI.
-            if (temp.GetOpenStarCount() > Singleton<DataManager>.Instance.m_star_count)
+            if (mode_data.GetOpenStarCount() > Singleton<DataManager>.Instance.m_star_count)
             {
                 Singleton<DataManager>.Instance.SetNoticeType(NOTICE_TYPE.OPEN_MODE_LACK_STAR);
                 MonoSingleTon<UIManager>.Instance.OpenPopup(UIManager.POPUP_TYPE.POPUP_NOTICE);
@@ -259,7 +259,7 @@ public class SceneTitle : SceneBase
                 MonoSingleTon<UIManager>.Instance.OpenPopup(UIManager.POPUP_TYPE.POPUP_NOTICE);
 
                 // The analytics event records the mode with -1 passed as the second argument.
-                Singleton<AnalyticsManager>.Instance.SendUseStar(temp.mode, -1);
+                Singleton<AnalyticsManager>.Instance.SendUseStar(mode_data.mode, -1);
             }
         }
     }
@@ -291,11 +291,11 @@ public class SceneTitle : SceneBase
 
     void SetButtonUI(MODE_TYPE mode)
     {
-        GameModeData temp = Singleton<DataManager>.Instance.stage.GetModeByType(mode);
+        GameModeData mode_data = Singleton<DataManager>.Instance.stage.GetModeByType(mode);
         switch (mode)
         {
             case MODE_TYPE.TRICK:
-                if (temp.isOpen)
+                if (mode_data.isOpen)
                 {
                     // Sprite index 1 is the open look and index 0 the locked look. Each sprite
                     // array needs both.
@@ -308,13 +308,13 @@ public class SceneTitle : SceneBase
                     m_img_trick.sprite = m_sprite_trick[0];
                     // The can-open marker shows only while locked and affordable. Theme counts
                     // show only once open.
-                    m_obj_trick_enable_open.SetActive(temp.GetOpenStarCount() <= Singleton<DataManager>.Instance.m_star_count);
+                    m_obj_trick_enable_open.SetActive(mode_data.GetOpenStarCount() <= Singleton<DataManager>.Instance.m_star_count);
                     m_obj_trick_theme_num.SetActive(false);
                 }
                 break;
 
             case MODE_TYPE.DOUBLE:
-                if (temp.isOpen)
+                if (mode_data.isOpen)
                 {
                     m_img_double.sprite = m_sprite_double[1];
                     m_obj_double_enable_open.SetActive(false);
@@ -323,7 +323,7 @@ public class SceneTitle : SceneBase
                 else
                 {
                     m_img_double.sprite = m_sprite_double[0];
-                    m_obj_double_enable_open.SetActive(temp.GetOpenStarCount() <= Singleton<DataManager>.Instance.m_star_count);
+                    m_obj_double_enable_open.SetActive(mode_data.GetOpenStarCount() <= Singleton<DataManager>.Instance.m_star_count);
                     m_obj_double_theme_num.SetActive(false);
                 }
                 break;
@@ -332,27 +332,27 @@ public class SceneTitle : SceneBase
 
     void SetThemeClearInfo()
     {
-        GameModeData temp;
+        GameModeData mode_data;
         // Matched by each entry's mode field, not array position. A mode missing from m_mode_data
         // keeps its previous numbers.
         for (int i = 0, length = Singleton<DataManager>.Instance.stage.m_mode_data.Length; i < length; i++)
         {
-            temp = Singleton<DataManager>.Instance.stage.m_mode_data[i];
-            switch (temp.mode)
+            mode_data = Singleton<DataManager>.Instance.stage.m_mode_data[i];
+            switch (mode_data.mode)
             {
                 case MODE_TYPE.CLASSIC:
-                    m_num_classic_theme_clear.SetNumber(temp.GetClearThemeCount());
-                    m_num_classic_theme_max.SetNumber(temp.themes.Length);
+                    m_num_classic_theme_clear.SetNumber(mode_data.GetClearThemeCount());
+                    m_num_classic_theme_max.SetNumber(mode_data.themes.Length);
                     break;
 
                 case MODE_TYPE.DOUBLE:
-                    m_num_double_theme_clear.SetNumber(temp.GetClearThemeCount());
-                    m_num_double_theme_max.SetNumber(temp.themes.Length);
+                    m_num_double_theme_clear.SetNumber(mode_data.GetClearThemeCount());
+                    m_num_double_theme_max.SetNumber(mode_data.themes.Length);
                     break;
 
                 case MODE_TYPE.TRICK:
-                    m_num_trick_theme_clear.SetNumber(temp.GetClearThemeCount());
-                    m_num_trick_theme_max.SetNumber(temp.themes.Length);
+                    m_num_trick_theme_clear.SetNumber(mode_data.GetClearThemeCount());
+                    m_num_trick_theme_max.SetNumber(mode_data.themes.Length);
                     break;
             }
 

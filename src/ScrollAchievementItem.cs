@@ -148,18 +148,18 @@ public class ScrollAchievementItem : GalvaTor.Custom_Scrollrect_Item
 
     /// <summary>
     /// Centres the explain sprite and the "current/max" block around a -50 offset. For example,
-    /// with current 40 wide and max 60 wide, enum_width is 130 and the sprite sits at x=15.
+    /// with current 40 wide and max 60 wide, progress_width is 130 and the sprite sits at x=15.
     /// </summary>
     private void SetTextPosition() {
-        var _cur = m_num_current.GetTotalWitdh();
-        var _max = m_num_max.GetTotalWitdh();
+        var current_width = m_num_current.GetTotalWitdh();
+        var max_width = m_num_max.GetTotalWitdh();
 
-        var b0 = m_rect_explain.sizeDelta.x + 5f;
-        var enum_width = 30f + _cur + _max;
-        var b_sum = _max - _cur;
+        var explain_width = m_rect_explain.sizeDelta.x + 5f;
+        var progress_width = 30f + current_width + max_width;
+        var width_diff = max_width - current_width;
 
-        m_rect_explain.localPosition = new Vector3((enum_width / 2) - 50f, -35f, 0f);
-        m_obj_progress.transform.localPosition = new Vector3(-((b0 + b_sum) / 2f) - 50f, -35f, 0f);
+        m_rect_explain.localPosition = new Vector3((progress_width / 2) - 50f, -35f, 0f);
+        m_obj_progress.transform.localPosition = new Vector3(-((explain_width + width_diff) / 2f) - 50f, -35f, 0f);
     }
 
     [SerializeField]

@@ -71,14 +71,13 @@ public class StageItem : MonoBehaviour
     }
 
     public void SetData(StageSaveData stage_data) {
-        var isOpenTrue = true;
         m_stage_data = stage_data;
         m_btn_stage.enabled = stage_data.isOpen;
         m_img_back.sprite = GetStageBackSprite();
         m_num_stage_index.SetNumber(m_stage_data.index);
         m_obj_star.SetActive(stage_data.isClear);
         m_obj_lock.SetActive(!stage_data.isOpen);
-        m_num_stage_index.gameObject.SetActive(stage_data.isOpen == isOpenTrue);
+        m_num_stage_index.gameObject.SetActive(stage_data.isOpen);
         m_obj_twinkle.SetActive(stage_data.isOpen && !stage_data.isClear);
     }
 

@@ -6,7 +6,7 @@ public class TableInApp
     public string id;
     public int hint;
     /// <summary>
-    /// Kept apart from hint; the shown code does not add the two together.
+    /// Extra hints on top of hint; a purchase grants hint + benefit_hint.
     /// </summary>
     public int benefit_hint;
     public int price;

@@ -199,7 +199,7 @@ public class TestCode : MonoBehaviour
 
             GameManager.Instance.CheckEndGame();
 
-            if (DataManager.Instance.stage.m_selected_stage_index % 20 == 0)
+            if (DataManager.Instance.stage.m_selected_stage_index % TableManager.Instance.m_hint_stage_gap == 0)
             {
                 while (popup_stage_20.gameObject.activeSelf == false)
                 {

@@ -24,7 +24,7 @@ public class TestLoadFile : MonoBehaviour
 
     void LoadStageData()
     {
-        TextAsset textasset_info = Resources.Load<TextAsset>(string.Format("Tables/info"));
+        TextAsset textasset_info = Resources.Load<TextAsset>("Tables/info");
         TableModeInfo[] mode_infos = JsonConvert.DeserializeObject<TableModeInfo[]>(textasset_info.text);
 
         DataManager.Instance.stage.m_mode_data = new GameModeData[mode_infos.Length];
@@ -61,7 +61,7 @@ public class TestLoadFile : MonoBehaviour
 
     void LoadBinaryStageData()
     {
-        TextAsset textasset_info = Resources.Load<TextAsset>(string.Format("Tables/info"));
+        TextAsset textasset_info = Resources.Load<TextAsset>("Tables/info");
         TableModeInfo[] mode_infos = JsonConvert.DeserializeObject<TableModeInfo[]>(textasset_info.text);
 
         DataManager.Instance.stage.m_mode_data = new GameModeData[mode_infos.Length];

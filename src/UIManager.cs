@@ -450,18 +450,18 @@ public class UIManager : MonoSingleTon<UIManager>
             return null;
         }
 
-        PopupBase component = obj_load.GetComponent<PopupBase>();
+        PopupBase popup = obj_load.GetComponent<PopupBase>();
 
-        component.transform.SetParent(m_trans_popup_root);
-        component.transform.localPosition = Vector3.zero;
-        component.transform.localScale = Vector3.one;
+        popup.transform.SetParent(m_trans_popup_root);
+        popup.transform.localPosition = Vector3.zero;
+        popup.transform.localScale = Vector3.one;
 
-        if (component != null)
+        if (popup != null)
         {
-            m_list_cached_popup.Add(component);
+            m_list_cached_popup.Add(popup);
         }
 
-        return component;
+        return popup;
     }
 
     /// <summary>
